@@ -1,0 +1,11 @@
+using System;
+
+namespace Beldebex.Machine.Settings
+{
+    /// <summary>
+    /// 温度类型
+    /// </summary>
+    public class TemperatureAttribute:Attribute
+    {
+    }
+}
