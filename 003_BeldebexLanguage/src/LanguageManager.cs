@@ -11,6 +11,60 @@ using System.Xml.Serialization;
 
 namespace Beldebex.Language
 {
+    public enum LanguageId
+    {
+        Chinese,
+        English,
+        Russian,
+        Spanish
+    }
+
+    public class Language
+    {
+        public LanguageId Id { get; private set; }
+        public string Code { get; private set; }
+        public string Name { get; private set; }
+        /// <summary>
+        /// The name in the current language, then the own name in parentheses (set by the manager).
+        /// </summary>
+        public string Name2 { get; set; }
+        public ResourceDictionary Resource { get; private set; }
+
+        public Language(LanguageId id, string code, string name)
+        {
+            Id = id;
+            Code = code;
+            Name = name;
+
+            Resource = new ResourceDictionary
+            {
+                Source = new Uri("pack://application:,,,/Beldebex.Language;component/" +
+                    code + ".xaml", UriKind.RelativeOrAbsolute)
+            };
+        }
+
+        public Language(LanguageId id, string code, string name, ResourceDictionary resourceDictionary)
+        {
+            Id = id;
+            Code = code;
+            Name = name;
+
+            Resource = resourceDictionary;
+        }
+    }
+
+    public class LanguageChangedEventHandler : EventArgs
+    {
+        public Language Newer { get; private set; }
+        public Language Older { get; private set; }
+
+        public LanguageChangedEventHandler(Language newer, Language older)
+        {
+            Newer = newer;
+            Older = older;
+        }
+    }
+
     /// <summary>
     /// Language Manager.
     /// </summary>
@@ -212,5 +266,10 @@ namespace Beldebex.Language
         /// Returns null when no manager has been constructed.
         /// </summary>
         public static string GetStringValueForDefault(object key) => Default?.GetStringValue(key);
+
+        /// <summary>
+        /// Uses the most recently constructed manager; returns null until one exists.
+        /// </summary>
+        public static string GetStringValueForCurrent(object key) => Default?.GetStringValue(key);
     }
 }

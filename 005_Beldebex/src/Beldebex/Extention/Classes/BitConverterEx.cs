@@ -46,9 +46,8 @@ namespace Beldebex.Extention.Classes
 				return string.Empty;
 			}
 			StringBuilder line = new StringBuilder();
-			// A negative length means the rest of the array from start_index (value.Length +
-			// start_index as the end only when start_index is 0).
-			int len = length < 0 ? value.Length : length;
+			// A negative length means the rest of the array from start_index.
+			int len = length < 0 ? value.Length - start_index : length;
 			len += start_index;
 			for (int i = start_index; i < len; i++)
 			{
