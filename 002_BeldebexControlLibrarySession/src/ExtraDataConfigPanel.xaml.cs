@@ -14,12 +14,14 @@ namespace Beldebex.ControlLibrary.Session
     public partial class ExtraDataConfigPanel : UserControl, INotifyPropertyChanged
     {
         public static readonly DependencyProperty TypeProperty = DependencyProperty.Register
-            ("Type", typeof(int), typeof(ExtraDataConfigPanel), new PropertyMetadata(0,
+            ("Type", typeof(int), typeof(ExtraDataConfigPanel), new PropertyMetadata(-1,
                 new PropertyChangedCallback(PropertyChangedCallback)));
 
         private object[] _Parameters;
 
         private object _Parameter;
+
+        private Tuple<string, object>[] _Types;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -33,7 +35,11 @@ namespace Beldebex.ControlLibrary.Session
         /// Options in a fixed order: CRC presets first, each with a CRC as Item2, then the MD5
         /// entry and two input entries as the last three.
         /// </summary>
-        public Tuple<string, object>[] Types { get; set; }
+        public Tuple<string, object>[] Types
+        {
+            get { return _Types; }
+            set { _Types = value; RaisePropertyChanged("Types"); }
+        }
 
         public int Type
         {
@@ -73,8 +79,7 @@ namespace Beldebex.ControlLibrary.Session
         }
 
         /// <summary>
-        /// The callback does not run for the default value 0, so Parameter stays null until Type is
-        /// first changed.
+        /// The default is -1 (nothing chosen), so setting any type, 0 included, builds Parameter.
         /// </summary>
         private static void PropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {

@@ -147,7 +147,7 @@ namespace Beldebex.ControlLibrary.Session
 		{
 			if (e.PropertyName == "IsShow")
 			{
-				if (this.RecevieConfig.IsShow)
+				if (this.SendConfig.IsShow)
 				{
 					this.UartSession.DataSent += this.OnSessionDataSent;
 					return;
@@ -335,7 +335,7 @@ namespace Beldebex.ControlLibrary.Session
 						}
 						else if (this._ExtraDataConfig.Type == this._ExtraDataConfig.Types.Length - 1)
 						{
-							text = (this._ExtraDataConfig.Parameters[1] as InputParameter).Text;
+							text = (this._ExtraDataConfig.Parameters[3] as InputParameter).Text;
 						}
 						else
 						{
@@ -488,7 +488,7 @@ namespace Beldebex.ControlLibrary.Session
 
 		private void OnSessionManagerSessionChanged(object sender, SessionEventArgs e)
 		{
-			if (e.Type == SessionEventType.Add)
+			if (e.Type == SessionEventType.Added)
 			{
 				SessionInfo si = new SessionInfo
 				{
@@ -501,7 +501,7 @@ namespace Beldebex.ControlLibrary.Session
 				}), new object[0]);
 				return;
 			}
-			if (e.Type == SessionEventType.Remove)
+			if (e.Type == SessionEventType.Removed)
 			{
 				base.Dispatcher.BeginInvoke(new Action(delegate()
 				{
@@ -517,13 +517,13 @@ namespace Beldebex.ControlLibrary.Session
 				}), new object[0]);
 				return;
 			}
-			if (e.Type == SessionEventType.DefaultChanged)
+			if (e.Type == SessionEventType.DefaultSessionChanged)
 			{
 				this.UpdateSessionDataReceivedEvent(e.Session);
 				e.Session.DataSent += this.OnSessionDataSent;
 				return;
 			}
-			if (e.Type == SessionEventType.DefaultLeaved)
+			if (e.Type == SessionEventType.DefaultSessionLeaved)
 			{
 				this.UpdateSessionDataReceivedEvent(e.Session);
 				e.Session.DataSent -= this.OnSessionDataSent;
@@ -792,7 +792,8 @@ namespace Beldebex.ControlLibrary.Session
 
 		private ExtraDataConfig _ExtraDataConfig = new ExtraDataConfig
 		{
-			Type = 26
+			Type = 26,
+			Parameters = { [0] = new CrcParameter { CRC = new CRCStandards.MODBUS() } }
 		};
 
 		internal ColumnDefinition ConfigsColumn;

@@ -9,14 +9,14 @@ namespace Beldebex.ControlLibrary.Session
     {
 
         /// <summary>
-        /// Any int, whatever its value, is shown as "Infinite". Other values pass through
-        /// unchanged.
+        /// 0 or less (no limit) is shown as "Infinite", other ints as their number. Other values pass
+        /// through unchanged.
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             if (value is int)
             {
-                return "Infinite";
+                return (int)value <= 0 ? "Infinite" : value.ToString();
             }
             return value;
         }
