@@ -25,5 +25,9 @@ namespace Beldebex.Communication.Sessions
         /// 默认会话改变。
         /// </summary>
         DefaultSessionChanged,
+        /// <summary>
+        /// 不再是默认会话。
+        /// </summary>
+        DefaultSessionLeaved,
     }
 }

@@ -134,7 +134,7 @@ namespace Beldebex.Communication.Protocol.Modbus
         /// The three constructors each set exactly one of ReadResp, WriteResp or ExceptionResp. The
         /// other two stay null, so check Type before using them.
         /// </summary>
-        public ModbusResponse(byte addr, byte code, byte count, byte[] data, byte[] frame)
+        public ModbusResponse(byte addr, byte code, byte count, byte[] data, byte[] frame = null)
         {
             Type = ModbusResponseType.Read;
             Addr = addr;
@@ -235,10 +235,7 @@ namespace Beldebex.Communication.Protocol.Modbus
 
                 if (crc1 == crc2)
                 {
-                    // This endIndex points at the last CRC byte, not one past it as in IsRead and
-                    // IsWrite, so the frame copied from it is 4 bytes long and leaves out the
-                    // final CRC byte.
-                    endIndex = startIndex + 4;
+                    endIndex = startIndex + 5;
                     return true;
                 }
             }
@@ -352,7 +349,7 @@ namespace Beldebex.Communication.Protocol.Modbus
                             break;
                         }
                     case ModbusCode.WriteMultipleCoils:
-                    case ModbusCode.WriteMultipleRegs:
+                    case ModbusCode.WriteMultipleRegs10:
                         if (IsWrite(buffer, i, length, out endIndex))
                         {
                             int index = i;

@@ -299,7 +299,7 @@ namespace Beldebex.Communication.Protocol.Modbus
                 // frames can interleave on the session. The finally block releases it on every
                 // exit path.
                 await session.LockAsync();
-                await session.ReceiveAsync(shield, data, 0, data.Length, cancellationToken, 10);
+                await session.ReceiveAsync(shield, recvBuf, 0, recvBuf.Length, cancellationToken, 10);
 
                 // Each pass resends the same frame and restarts the timer with a fresh receive
                 // offset.
@@ -348,7 +348,7 @@ namespace Beldebex.Communication.Protocol.Modbus
                             if (r.Type == ModbusResponseType.Exception)
                             {
                                 string txt = GetStringValue("ExceptionResponse") ?? "异常应答: {0:X02}, {1}";
-                                ErrorHappened?.Invoke(null, new ModbusErrorHappenedArgs(string.Format(txt, r.ExceptionResp.Code, r.ExceptionResp.Text)));
+                                ErrorHappened?.Invoke(null, new ModbusErrorHappenedArgs(string.Format(txt, (int)r.ExceptionResp.Code, r.ExceptionResp.Text)));
 
                                 return r;
                             }
@@ -457,7 +457,7 @@ namespace Beldebex.Communication.Protocol.Modbus
                 // frames can interleave on the session. The finally block releases it on every
                 // exit path.
                 session.Lock();
-                session.Receive(shield, data, 0, data.Length, 10);
+                session.Receive(shield, recvBuf, 0, recvBuf.Length, 10);
 
                 for (int i = 0; i < resendCount; i++)
                 {

@@ -259,12 +259,9 @@ namespace Beldebex.Communication.Protocol.YModem
         {
             PackFrameHead(cmd);
             _Frame.AddRange(data.Skip(startIndex).Take(length));
-            // Short payloads are padded with 0x1A up to 128 bytes; longer ones are padded up to
-            // 1024.
-            if (length < 128)
-                _Frame.AddRange(Enumerable.Repeat((byte)26, 128 - length));
-            else if (length > 128)
-                _Frame.AddRange(Enumerable.Repeat((byte)26, 1024 - length));
+            // Short payloads are padded with 0x1A up to the block size: 1024 bytes under STX, 128
+            // under SOH.
+            _Frame.AddRange(Enumerable.Repeat((byte)26, (cmd == CmdSTX ? 1024 : 128) - length));
             PackFrameTail();
             return _Frame;
         }
