@@ -110,6 +110,7 @@ namespace Beldebex.ControlLibrary.Session
 					{
 						this.Default.Close();
 					}
+					this.UpdateSessionDataReceivedEvent(this.Default);
 				}
 				catch (Exception ex)
 				{
@@ -525,7 +526,8 @@ namespace Beldebex.ControlLibrary.Session
 			}
 			if (e.Type == SessionEventType.DefaultSessionLeaved)
 			{
-				this.UpdateSessionDataReceivedEvent(e.Session);
+				e.Session.DataReceived -= this.OnSessionDataReceivedForAscii;
+				e.Session.DataReceived -= this.OnSessionDataReceivedForHex;
 				e.Session.DataSent -= this.OnSessionDataSent;
 			}
 		}
