@@ -89,12 +89,12 @@ namespace Beldebex.Communication.Sessions
                     continue;
                 var data = new byte[n];
                 Array.Copy(chunk, data, n);
+                DataReceived?.Invoke(this, new SessionDataReceivedEventArgs(data, n));
                 lock (_Received)
                 {
                     _Received.AddRange(data);
                     Monitor.PulseAll(_Received);
                 }
-                DataReceived?.Invoke(this, new SessionDataReceivedEventArgs(data, n));
             }
         }
 

@@ -130,7 +130,7 @@ namespace Beldebex.Communication.Protocol.SecurePro
             var response = Parse(address, buffer, startIndex, length, out endIndex);
             if (response != null)
             {
-                modbusResponse = ModbusResponse.Parse(response.Frame, response.DataIndex, response.Frame.Length);
+                ModbusProtocol.ExtractResponse(response.Frame, response.DataIndex, response.Frame.Length, out modbusResponse);
                 response.ModbusResponse = modbusResponse;
                 return response;
             }
