@@ -2,8 +2,6 @@ using Beldebex.Communication.Sessions;
 using Beldebex.Machine.Requesters;
 using Beldebex.Machine.Settings;
 using Beldebex.Machine.Tools;
-using Extention.Controller;
-using Extention.Errors;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -90,8 +90,8 @@ namespace Beldebex.Machine.Devices
         public static readonly string[] TotalError = { "总错误次数", "total number of errors","TotalNumberOfErrors" };
         public static readonly string[] WorkMode = { "工作模式", "Working mode","WorkingMode" };
         public static readonly string[] SensorMode = { "传感器模式", "Sensor mode" ,"SensorMode"};
-        public static readonly string[] MaxPower = { "最大功率", "Max power" , "MinPower" };
-        public static readonly string[] MinPower = { "最小功率", "Min power", "MaxPower" };
+        public static readonly string[] MaxPower = { "最大功率", "Max power" , "MaxPower" };
+        public static readonly string[] MinPower = { "最小功率", "Min power", "MinPower" };
         public static readonly string[] RiseRate = { "升温速度", "Rise rate", "HeatingRate" };
         public static readonly string[] Second = { "秒", "Sec" ,"Second"};
         public static readonly string[] Minute = { "分钟", "Min" ,"Minute"};
@@ -264,5 +264,15 @@ namespace Beldebex.Machine.Devices
                 ToolTypeValue.Add(Ints[i], ToolInfo.Infos[i].NameLangs);
             }
         }
+    }
+
+    /// <summary>
+    /// Preheater work modes, in the order of ConstValues.WorkModes.
+    /// </summary>
+    public enum WorkModes
+    {
+        Temp = 0,
+        Power = 1,
+        Profile = 2,
     }
 }

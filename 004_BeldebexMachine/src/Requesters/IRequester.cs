@@ -1,7 +1,6 @@
 using Beldebex.Communication.Protocol.Modbus;
 using Beldebex.Communication.Sessions;
 using Beldebex.Machine.Tools;
-using Extention.Errors;
 using System;
 using System.Threading.Tasks;
 

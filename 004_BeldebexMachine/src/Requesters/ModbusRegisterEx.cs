@@ -5,8 +5,6 @@ using System.Threading.Tasks;
 using System.Xml.Serialization;
 using Beldebex.Communication.Protocol.Modbus;
 using Beldebex.Communication.Sessions;
-using Beldebex.Machine.Classes;
-using Beldebex.Machine.Stuffs;
 using Beldebex.Machine.Tools;
 
 namespace Beldebex.Machine.Requesters
@@ -168,6 +166,9 @@ namespace Beldebex.Machine.Requesters
                     break;
                 case ModbusCode.ReadCoilStatus01:
                     response = await ModbusClient.ReadCoilStatus01Async(session, addr, reg, Count, cancellationToken, timoeut, resendCount);
+                    break;
+                // None sends nothing: the ReadDone hook makes the reply.
+                case ModbusCode.None:
                     break;
             }
             if (ReadDone != null)

@@ -61,7 +61,7 @@ namespace Beldebex.Machine.Requesters {
         /// <summary>
         /// （1）温度单位。【0摄氏度 1华氏度】
         /// </summary>
-        public Request TempUnitReq = new ModbusRegisterEx("温度单位", 1, ModbusCode.R01Coil, ModbusCode.W05Coil, 1) {
+        public Request TempUnitReq = new ModbusRegisterEx("温度单位", 1, ModbusCode.ReadCoilStatus01, ModbusCode.WriteSingleCoil05, 1) {
             GetWriteData = GetWriteDataFor1To0xff00,
             WriteDone = WriteDoneFor0xff00To0,
         };
@@ -69,7 +69,7 @@ namespace Beldebex.Machine.Requesters {
         /// <summary>
         /// （2）讯响。【0静音 1音乐】
         /// </summary>
-        public Request SoundStateReq = new ModbusRegisterEx("讯响", 2, ModbusCode.R01Coil, ModbusCode.W05Coil, 1) {
+        public Request SoundStateReq = new ModbusRegisterEx("讯响", 2, ModbusCode.ReadCoilStatus01, ModbusCode.WriteSingleCoil05, 1) {
             GetWriteData = GetWriteDataFor1To0xff00,
             WriteDone = WriteDoneFor0xff00To0,
         };
@@ -77,7 +77,7 @@ namespace Beldebex.Machine.Requesters {
         /// <summary>
         /// （3）参数锁。【0参数没锁定 1参数锁定】
         /// </summary>
-        public Request ParamLockReq = new ModbusRegisterEx("参数锁", 5, ModbusCode.R01Coil, ModbusCode.W05Coil, 1) {
+        public Request ParamLockReq = new ModbusRegisterEx("参数锁", 5, ModbusCode.ReadCoilStatus01, ModbusCode.WriteSingleCoil05, 1) {
             GetWriteData = GetWriteDataFor1To0xff00,
             WriteDone = WriteDoneFor0xff00To0,
         };
@@ -85,7 +85,7 @@ namespace Beldebex.Machine.Requesters {
         /// <summary>
         /// （4）高温模式。【0不开启，1开启】
         /// </summary>
-        public Request HeighHeatModeReq = new ModbusRegisterEx("高温模式", 11, ModbusCode.R01Coil, ModbusCode.W05Coil, 1) {
+        public Request HeighHeatModeReq = new ModbusRegisterEx("高温模式", 11, ModbusCode.ReadCoilStatus01, ModbusCode.WriteSingleCoil05, 1) {
             GetWriteData = GetWriteDataFor1To0xff00,
             WriteDone = WriteDoneFor0xff00To0,
         };
@@ -93,57 +93,57 @@ namespace Beldebex.Machine.Requesters {
         /// <summary>
         /// （5）ESD状态。【0脱离ESD状态，1处于ESD状态】
         /// </summary>
-        public Request EsdStateReq = new ModbusRegisterEx("ESD状态", 12, ModbusCode.R01Coil, null, 1);
+        public Request EsdStateReq = new ModbusRegisterEx("ESD状态", 12, ModbusCode.ReadCoilStatus01, null, 1);
 
         /// <summary>
         /// (6) 待机状态。【0离开待机状态，1处于待机状态】
         /// </summary>
-        public Request StandbyStateReq = new ModbusRegisterEx("待机状态", 13, ModbusCode.R01Coil, null, 1);
+        public Request StandbyStateReq = new ModbusRegisterEx("待机状态", 13, ModbusCode.ReadCoilStatus01, null, 1);
 
         /// <summary>
         /// （7）休眠状态。【0离开休眠状态，1处于休眠状态】
         /// </summary>
-        public Request SleepStateReq = new ModbusRegisterEx("休眠状态", 14, ModbusCode.R01Coil, null, 1);
+        public Request SleepStateReq = new ModbusRegisterEx("休眠状态", 14, ModbusCode.ReadCoilStatus01, null, 1);
 
         /// <summary>
         /// （8）设定温度。【0会根据当地温度单位改变，默认温度摄氏度，200~480】
         /// </summary>
-        public Request SetTempReq = new ModbusRegisterEx("设定温度", 40001, ModbusCode.R03Holding, ModbusCode.W06Holding, 1);
+        public Request SetTempReq = new ModbusRegisterEx("设定温度", 40001, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
         /// <summary>
         /// （9）快捷1温度。【0会根据当地温度单位改变，默认温度摄氏度，200~480】
         /// </summary>
-        public Request Quick1TempReq = new ModbusRegisterEx("快捷1温度", 40003, ModbusCode.R03Holding, ModbusCode.W06Holding, 1);
+        public Request Quick1TempReq = new ModbusRegisterEx("快捷1温度", 40003, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
         /// <summary>
         /// （10）快捷2温度。【0会根据当地温度单位改变，默认温度摄氏度，200~480】
         /// </summary>
-        public Request Quick2TempReq = new ModbusRegisterEx("快捷2温度", 40005, ModbusCode.R03Holding, ModbusCode.W06Holding, 1);
+        public Request Quick2TempReq = new ModbusRegisterEx("快捷2温度", 40005, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
         /// <summary>
         /// （11）快捷3温度。【0会根据当地温度单位改变，默认温度摄氏度，200~480】
         /// </summary>
-        public Request Quick3TempReq = new ModbusRegisterEx("快捷3温度", 40007, ModbusCode.R03Holding, ModbusCode.W06Holding, 1);
+        public Request Quick3TempReq = new ModbusRegisterEx("快捷3温度", 40007, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
         /// <summary>
         /// （12）待机时间。【0表示不开启，或者1~60分钟】
         /// </summary>
-        public Request StandbyTimeReq = new ModbusRegisterEx("待机时间", 40010, ModbusCode.R03Holding, ModbusCode.W06Holding, 1);
+        public Request StandbyTimeReq = new ModbusRegisterEx("待机时间", 40010, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
         /// <summary>
         /// （13）待机温度。【0会根据当地温度单位改变，默认温度摄氏度，100~320】
         /// </summary>
-        public Request StandbyTempReq = new ModbusRegisterEx("待机温度", 40011, ModbusCode.R03Holding, null, 1);
+        public Request StandbyTempReq = new ModbusRegisterEx("待机温度", 40011, ModbusCode.ReadHoldRegs03, null, 1);
 
         /// <summary>
         /// （14）睡眠时间。【0表示不开启，或者1~60分钟】
         /// </summary>
-        public Request SleepTimeReq = new ModbusRegisterEx("睡眠时间", 40012, ModbusCode.R03Holding, ModbusCode.W06Holding, 1);
+        public Request SleepTimeReq = new ModbusRegisterEx("睡眠时间", 40012, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
         /// <summary>
         /// （15）用户补偿温度。【0会根据当地温度单位改变，默认温度摄氏度，-50~50】
         /// </summary>
-        public Request UserCompensateTempReq = new ModbusRegisterEx("用户补偿温度", 40014, ModbusCode.R03Holding, ModbusCode.W06Holding, 1) {
+        public Request UserCompensateTempReq = new ModbusRegisterEx("用户补偿温度", 40014, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1) {
             ReadDone = (tool, response) => {
                 var msg = response as ModbusResponse;
                 if(msg?.ReadResp != null) {
@@ -159,6 +159,7 @@ namespace Beldebex.Machine.Requesters {
                     else {
                         temp = (temp - 320) / 10;
                     }
+                    msg.ReadResp.Data = new byte[] { (byte)(temp >> 8), (byte)temp };
                 }
 
                 return msg;
@@ -197,22 +198,22 @@ namespace Beldebex.Machine.Requesters {
         /// <summary>
         /// （1）报错信息。【0表示正常，1表示传感器故障，3表示上限温度故障】
         /// </summary>
-        public Request ErrorInfoReq = new ModbusRegisterEx("报错信息", 30001, ModbusCode.R04Input, null, 1);
+        public Request ErrorInfoReq = new ModbusRegisterEx("报错信息", 30001, ModbusCode.ReadInputRegs04, null, 1);
 
         /// <summary>
         /// （2）型号。
         /// </summary>
-        public Request ModelReq = new ModbusRegisterEx("型号", 30002, ModbusCode.R04Input, null, 1);
+        public Request ModelReq = new ModbusRegisterEx("型号", 30002, ModbusCode.ReadInputRegs04, null, 1);
 
         /// <summary>
         /// （3）实际温度。【实时温度。】
         /// </summary>
-        public Request RealTempReq = new ModbusRegisterEx("实际温度", 30006, ModbusCode.R04Input, null, 1);
+        public Request RealTempReq = new ModbusRegisterEx("实际温度", 30006, ModbusCode.ReadInputRegs04, null, 1);
 
         /// <summary>
         /// 获取工具类型。
         /// </summary>
-        public Request ToolTypesReq = new ModbusRegisterEx("工具类型", 0, ModbusCode.R00Fixed, null, 1) {
+        public Request ToolTypesReq = new ModbusRegisterEx("工具类型", 0, ModbusCode.None, null, 1) {
             ReadDone = (tool, data) => {
                 // No bus request is made for R00Fixed. This builds a fixed response from the
                 // device address with function code 0x03 and a constant payload. The device
@@ -224,7 +225,7 @@ namespace Beldebex.Machine.Requesters {
         /// <summary>
         /// 获取软件版本。
         /// </summary>
-        public Request SoftwareVersionReq = new ModbusRegisterEx("软件版本", 30003, ModbusCode.R04Input, null, 2) {
+        public Request SoftwareVersionReq = new ModbusRegisterEx("软件版本", 30003, ModbusCode.ReadInputRegs04, null, 2) {
             ReadDone = (tool, response) => {
                 var msg = response as ModbusResponse;
                 if(msg?.ReadResp != null) {
@@ -437,9 +438,7 @@ namespace Beldebex.Machine.Requesters {
         /// <param name="device">设备。</param>
         /// <returns>返回操作结果，如果设备不支持切换工具，返回null。</returns>
         public Task<ModbusResponse> SwitchAsync(IDevice device, bool open) {
-            // This returns a null Task rather than a task holding null, so callers must check for
-            // null before awaiting.
-            return null;
+            return Task.FromResult<ModbusResponse>(null);
         }
 
         /// <summary>

@@ -97,13 +97,13 @@ namespace Beldebex.Machine.Requesters
 		public ModbusResponse SaveParameter(IDevice device)
 		{
 			/* 先ram后rom */
-			var ram_resp = ModbusClient.WriteSingleReg06(device.Session, (byte)device.Address.Value, 80, 1, 300, 2);
+			var ram_resp = ModbusClient.WriteSingleReg06(device.Session, (byte)(int)device.Address.Value, 80, 1, 300, 2);
 			// The ROM step is sent only after the RAM write got a reply. If the RAM write fails,
 			// that failed response goes back to the caller and nothing reaches ROM.
-			if (ram_resp?.ReadResp == null) return ram_resp;
+			if (ram_resp?.WriteResp == null) return ram_resp;
 			// Both writes go to register 80, which is 0x50, the same register as ParamSaveReq. The
 			// value 1 selects RAM and 2 selects ROM, matching SaveParameterAsync.
-			return ModbusClient.WriteSingleReg06(device.Session, (byte)device.Address.Value, 80, 2, 300, 2);
+			return ModbusClient.WriteSingleReg06(device.Session, (byte)(int)device.Address.Value, 80, 2, 300, 2);
 		}
 
 		private static bool _IsKnewModel(int model)
@@ -111,13 +111,13 @@ namespace Beldebex.Machine.Requesters
 			return true;
 		}
 
-		public Request ReturnToFactoryReq = new ModbusRegisterEx("恢复出厂", 0x01, null, ModbusCode.WriteSingle06, 1);
+		public Request ReturnToFactoryReq = new ModbusRegisterEx("恢复出厂", 0x01, null, ModbusCode.WriteSingleReg06, 1);
 
-		public Request SwitchReq = new ModbusRegisterEx("开关", 0x02, null, ModbusCode.WriteSingle06, 1);
+		public Request SwitchReq = new ModbusRegisterEx("开关", 0x02, null, ModbusCode.WriteSingleReg06, 1);
 
-		public Request HandlerButtonStateReq = new ModbusRegisterEx("手柄状态", 0x4, ModbusCode.ReadHolding03, ModbusCode.WriteSingle06, 1);
+		public Request HandlerButtonStateReq = new ModbusRegisterEx("手柄状态", 0x4, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
-		public Request ModelReq = new ModbusRegisterEx("型号", 0x52, ModbusCode.ReadHolding03, null, 1)
+		public Request ModelReq = new ModbusRegisterEx("型号", 0x52, ModbusCode.ReadHoldRegs03, null, 1)
 		{
 			ReadDone = (tool, response) =>
 			{
@@ -132,7 +132,7 @@ namespace Beldebex.Machine.Requesters
 			}
 		};
 
-		public Request SoftwareVersionReq = new ModbusRegisterEx("软件版本", 0x53, ModbusCode.ReadHolding03, null, 1)
+		public Request SoftwareVersionReq = new ModbusRegisterEx("软件版本", 0x53, ModbusCode.ReadHoldRegs03, null, 1)
 		{
 			ReadDone = (tool, response) =>
 			{
@@ -146,21 +146,21 @@ namespace Beldebex.Machine.Requesters
 			}
 		};
 
-		public Request LanguageReq = new ModbusRegisterEx("语言", 0x30, ModbusCode.ReadHolding03, ModbusCode.WriteSingle06, 1);
+		public Request LanguageReq = new ModbusRegisterEx("语言", 0x30, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
-		public Request UnitReq = new ModbusRegisterEx("单位", 0x2d, ModbusCode.ReadHolding03, ModbusCode.WriteSingle06, 1);
+		public Request UnitReq = new ModbusRegisterEx("单位", 0x2d, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
-		public Request PasswordReq = new ModbusRegisterEx("密码", 0x2c, ModbusCode.ReadHolding03, ModbusCode.WriteSingle06, 1);
+		public Request PasswordReq = new ModbusRegisterEx("密码", 0x2c, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
 		/// <summary>
 		/// This register is write-only because there is no read code.
 		/// </summary>
-		public Request AddressReq = new ModbusRegisterEx("地址", 0x51, null, ModbusCode.WriteSingle06, 1);
+		public Request AddressReq = new ModbusRegisterEx("地址", 0x51, null, ModbusCode.WriteSingleReg06, 1);
 
-		public Request UiPageReq = new ModbusRegisterEx("UI界面", 0x31, ModbusCode.ReadHolding03, ModbusCode.WriteSingle06, 1);
+		public Request UiPageReq = new ModbusRegisterEx("UI界面", 0x31, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
 		// 查询工具类型
-		public Request ToolTypesReq = new ModbusRegisterEx("工具型号", 0x52, ModbusCode.ReadHolding03, ModbusCode.WriteSingle06, 1)
+		public Request ToolTypesReq = new ModbusRegisterEx("工具型号", 0x52, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1)
 		{
 			// <修改 型号 支持多工具> 开机返回型号时设置为对应的多工具值
 			ReadDone = (tool, response) =>
@@ -181,70 +181,70 @@ namespace Beldebex.Machine.Requesters
 			}
 		};
 
-		public Request ToolSwitchReq = new ModbusRegisterEx("开关", 0x02, ModbusCode.ReadHolding03, ModbusCode.WriteSingle06, 1);
+		public Request ToolSwitchReq = new ModbusRegisterEx("开关", 0x02, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
-		public Request SetAirLevelReq = new ModbusRegisterEx("设定风量", 0x21, ModbusCode.ReadHolding03, ModbusCode.WriteSingle06, 1);
+		public Request SetAirLevelReq = new ModbusRegisterEx("设定风量", 0x21, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
-		public Request SetTempReq = new ModbusRegisterEx("设定温度", 0x22, ModbusCode.ReadHolding03, ModbusCode.WriteSingle06, 1);
+		public Request SetTempReq = new ModbusRegisterEx("设定温度", 0x22, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
-		public Request UserCompensateTempReq = new ModbusRegisterEx("用户补偿温度", 0x32, ModbusCode.ReadHolding03, ModbusCode.WriteSingle06, 1);
+		public Request UserCompensateTempReq = new ModbusRegisterEx("用户补偿温度", 0x32, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
-		public Request ParamLockReq = new ModbusRegisterEx("参数锁", 0x2e, ModbusCode.ReadHolding03, ModbusCode.WriteSingle06, 1);
+		public Request ParamLockReq = new ModbusRegisterEx("参数锁", 0x2e, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
-		public Request ParamSaveReq = new ModbusRegisterEx("参数保存", 0x50, ModbusCode.ReadHolding03, ModbusCode.WriteSingle06, 1);
+		public Request ParamSaveReq = new ModbusRegisterEx("参数保存", 0x50, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
 
-		public Request Quick1AirLevelReq = new ModbusRegisterEx("快捷1风量", 0x23, ModbusCode.ReadHolding03, ModbusCode.WriteSingle06, 1);
+		public Request Quick1AirLevelReq = new ModbusRegisterEx("快捷1风量", 0x23, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
-		public Request Quick1TempReq = new ModbusRegisterEx("快捷1温度", 0x24, ModbusCode.ReadHolding03, ModbusCode.WriteSingle06, 1);
+		public Request Quick1TempReq = new ModbusRegisterEx("快捷1温度", 0x24, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
-		public Request Quick2AirLevelReq = new ModbusRegisterEx("快捷2风量", 0x25, ModbusCode.ReadHolding03, ModbusCode.WriteSingle06, 1);
+		public Request Quick2AirLevelReq = new ModbusRegisterEx("快捷2风量", 0x25, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
-		public Request Quick2TempReq = new ModbusRegisterEx("快捷2温度", 0x26, ModbusCode.ReadHolding03, ModbusCode.WriteSingle06, 1);
+		public Request Quick2TempReq = new ModbusRegisterEx("快捷2温度", 0x26, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
-		public Request Quick3AirLevelReq = new ModbusRegisterEx("快捷3风量", 0x27, ModbusCode.ReadHolding03, ModbusCode.WriteSingle06, 1);
+		public Request Quick3AirLevelReq = new ModbusRegisterEx("快捷3风量", 0x27, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
-		public Request Quick3TempReq = new ModbusRegisterEx("快捷3温度", 0x28, ModbusCode.ReadHolding03, ModbusCode.WriteSingle06, 1);
+		public Request Quick3TempReq = new ModbusRegisterEx("快捷3温度", 0x28, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
-		public Request SetWorkTimeReq = new ModbusRegisterEx("设定工作时间", 0x2b, ModbusCode.ReadHolding03, ModbusCode.WriteSingle06, 1);
+		public Request SetWorkTimeReq = new ModbusRegisterEx("设定工作时间", 0x2b, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
 		/// <summary>
 		/// Actual values and error info are read-only, since they have no write code.
 		/// </summary>
-		public Request RealAirLevelReq = new ModbusRegisterEx("实际风量", 0x11, ModbusCode.ReadHolding03, null, 1);
+		public Request RealAirLevelReq = new ModbusRegisterEx("实际风量", 0x11, ModbusCode.ReadHoldRegs03, null, 1);
 
-		public Request RealTempReq = new ModbusRegisterEx("实际温度", 0x12, ModbusCode.ReadHolding03, null, 1);
+		public Request RealTempReq = new ModbusRegisterEx("实际温度", 0x12, ModbusCode.ReadHoldRegs03, null, 1);
 
 		/// <summary>
 		/// This shares register 0x13 with WorkStateReq, so both read the same value.
 		/// </summary>
-		public Request ErrorInfoReq = new ModbusRegisterEx("报错信息", 0x13, ModbusCode.ReadHolding03, null, 1);
+		public Request ErrorInfoReq = new ModbusRegisterEx("报错信息", 0x13, ModbusCode.ReadHoldRegs03, null, 1);
 
-		public Request WorkStateReq = new ModbusRegisterEx("工作状态", 0x13, ModbusCode.ReadHolding03, null, 1);
+		public Request WorkStateReq = new ModbusRegisterEx("工作状态", 0x13, ModbusCode.ReadHoldRegs03, null, 1);
 
-		public Request SuctionPenStateReq = new ModbusRegisterEx("吸笔状态", 0x03, ModbusCode.ReadHolding03, ModbusCode.WriteSingle06, 1); // 吸笔特有
+		public Request SuctionPenStateReq = new ModbusRegisterEx("吸笔状态", 0x03, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1); // 吸笔特有
 
 		/// <summary>
 		/// This shares register 0x0101 with ProtocolVersionReq. Only WorkProfileIdReq can read or
 		/// write it.
 		/// </summary>
-		public Request WorkProfileIdReq = new ModbusRegisterEx("吸笔状态", 0x0101, ModbusCode.ReadHolding03, ModbusCode.WriteSingle06, 1); // 吸笔特有
+		public Request WorkProfileIdReq = new ModbusRegisterEx("吸笔状态", 0x0101, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1); // 吸笔特有
 
 		/// <summary>
 		/// The register count is 7 × 4 = 28. It is read with function 03 and written as one block
 		/// with function 16.
 		/// </summary>
-		public Request ProfileParamReq = new ModbusRegisterEx("曲线参数", 0x0102, ModbusCode.ReadHolding03, ModbusCode.WriteMultiple16, 7 * 4); // 吸笔特有
+		public Request ProfileParamReq = new ModbusRegisterEx("曲线参数", 0x0102, ModbusCode.ReadHoldRegs03, ModbusCode.WriteMultipleRegs10, 7 * 4); // 吸笔特有
 
-		public Request ProtocolVersionReq = new ModbusRegisterEx("吸笔状态", 0x0101, ModbusCode.NONE, null, 3)
+		public Request ProtocolVersionReq = new ModbusRegisterEx("吸笔状态", 0x0101, ModbusCode.None, null, 3)
 		{
 			ReadDone = (tool, response) =>
 			{ // 新的都放在一个地方
 				// The device reply is ignored and two zero bytes are reported instead.
 				// tool.OnwerDevice must be set, or this throws.
 				return new ModbusResponse(
-					(byte)tool.OnwerDevice.Address.Value,
-					(byte)ModbusCode.NONE,
+					(byte)(int)tool.OnwerDevice.Address.Value,
+					(byte)ModbusCode.None,
 					0x02,
 					new byte[0x02]);
 			}
@@ -254,10 +254,10 @@ namespace Beldebex.Machine.Requesters
 		{
 
 			// 银枪一定
-			var resp2 = await HandlerButtonStateReq.ReadAsync(session, address);
+			var resp2 = await HandlerButtonStateReq.ReadAsync(session, (int)address);
 			if (resp2 != null && resp2.ReadResp != null)
 			{
-				var resp = await ModelReq.ReadAsync(session, address);
+				var resp = await ModelReq.ReadAsync(session, (int)address);
 				if (resp != null && resp.ReadResp != null)
 					return resp.ReadResp.Data;
 			}
@@ -290,7 +290,7 @@ namespace Beldebex.Machine.Requesters
 			var ram_resp = await ParamSaveReq.WriteAsync(device.Session, device.Address.Value, 1);
 			// The ROM write (value 2) is skipped unless the RAM write (value 1) was answered, so
 			// ROM never receives parameters that failed to reach RAM.
-			if (ram_resp?.ReadResp == null) return ram_resp;
+			if (ram_resp?.WriteResp == null) return ram_resp;
 			return await ParamSaveReq.WriteAsync(device.Session, device.Address.Value, 2);
 		}
 	}

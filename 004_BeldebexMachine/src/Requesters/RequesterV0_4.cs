@@ -313,7 +313,7 @@ namespace Beldebex.Machine.Requesters
 				// No bus traffic happens here. The response is built locally and always reports
 				// the single register value 1, stored as 0x00 0x01 high byte first.
 				return new ModbusResponse(
-					(byte)tool.OnwerDevice.Address.Value,
+					(byte)(int)tool.OnwerDevice.Address.Value,
 					(byte)(int)default(ModbusCode),
 					(byte)2/*len*/,
 					new byte[] { 0x00, 0x01 });
@@ -903,13 +903,12 @@ namespace Beldebex.Machine.Requesters
 			ModbusResponse resp;
 
 			// Saving is a two-step write: 1 first, then 2. The second write runs only if the first
-			// returned register data. Otherwise the first response, possibly null, is returned
-			// unchanged.
+			// was echoed. Otherwise the first response, possibly null, is returned unchanged.
 			resp = await ParamSaveReq.WriteAsync(
 				device.Session,
 				device.Address.Value,
 				1);
-			if (resp?.ReadResp != null)
+			if (resp?.WriteResp != null)
 			{
 				// 再保存一次
 				resp = await ParamSaveReq.WriteAsync(

@@ -24,118 +24,118 @@ namespace Beldebex.Machine.Requesters
         /// state inside one of these objects reaches every channel that shares it. Base addresses
         /// are per channel; GetRegister adds the channel offset.
         /// </summary>
-        public ModbusRegisterEx ReturnToFactoryReq = new ModbusRegisterEx("恢复出厂", 0x0001, null, ModbusCode.Write_06, 1);
+        public ModbusRegisterEx ReturnToFactoryReq = new ModbusRegisterEx("恢复出厂", 0x0001, null, ModbusCode.WriteSingleReg06, 1);
         /// <summary>
         /// Model spans 5 registers, 0x0002 to 0x0006, so it ends just before SoftwareVersionReq at
         /// 0x0007. Find and FindAsync read this same range with literal numbers, so a change here
         /// must be made there too.
         /// </summary>
-        public ModbusRegisterEx ModelReq = new ModbusRegisterEx("型号", 0x0002, ModbusCode.Read_03, null, 5);
-        public ModbusRegisterEx SoftwareVersionReq = new ModbusRegisterEx("软件版本", 0x0007, ModbusCode.Read_03, null, 3);
-        public ModbusRegisterEx LanguageReq = new ModbusRegisterEx("语言", 0x000A, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx UnitReq = new ModbusRegisterEx("单位", 0x000B, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx PasswordReq = new ModbusRegisterEx("密码", 0x000C, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx AddressReq = new ModbusRegisterEx("地址", 0x000D, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx UiPageReq = new ModbusRegisterEx("UI界面", 0x000E, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx SoundStateReq = new ModbusRegisterEx("讯响开关", 0x000F, ModbusCode.Read_03, ModbusCode.Write_06, 1);
+        public ModbusRegisterEx ModelReq = new ModbusRegisterEx("型号", 0x0002, ModbusCode.ReadHoldRegs03, null, 5);
+        public ModbusRegisterEx SoftwareVersionReq = new ModbusRegisterEx("软件版本", 0x0007, ModbusCode.ReadHoldRegs03, null, 3);
+        public ModbusRegisterEx LanguageReq = new ModbusRegisterEx("语言", 0x000A, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx UnitReq = new ModbusRegisterEx("单位", 0x000B, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx PasswordReq = new ModbusRegisterEx("密码", 0x000C, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx AddressReq = new ModbusRegisterEx("地址", 0x000D, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx UiPageReq = new ModbusRegisterEx("UI界面", 0x000E, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx SoundStateReq = new ModbusRegisterEx("讯响开关", 0x000F, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
         /// <summary>
         /// The master switch is at 0x0010. Switch and SwitchAsync write this address as a literal,
         /// not through this field.
         /// </summary>
-        public ModbusRegisterEx SwitchReq = new ModbusRegisterEx("总开关", 0x0010, ModbusCode.Read_03, ModbusCode.Write_06, 1);
+        public ModbusRegisterEx SwitchReq = new ModbusRegisterEx("总开关", 0x0010, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
         /// <summary>
         /// Three registers, 0x0011 to 0x0013, one per channel type entry.
         /// </summary>
-        public ModbusRegisterEx ToolTypesReq = new ModbusRegisterEx("通道类型", 0x0011, ModbusCode.Read_03, null, 3);
-        public ModbusRegisterEx ProtocolVersionReq = new ModbusRegisterEx("协议版本", 0x001E, ModbusCode.Read_03, null, 1);
+        public ModbusRegisterEx ToolTypesReq = new ModbusRegisterEx("通道类型", 0x0011, ModbusCode.ReadHoldRegs03, null, 3);
+        public ModbusRegisterEx ProtocolVersionReq = new ModbusRegisterEx("协议版本", 0x001E, ModbusCode.ReadHoldRegs03, null, 1);
         /// <summary>
         /// Device-level save at 0x001F, write only. SaveParameter writes 0x0001 here as a literal.
         /// ToolSaveParamReq at 0x0042 is a separate per-tool save.
         /// </summary>
-        public ModbusRegisterEx SaveParamReq = new ModbusRegisterEx("保存参数", 0x001F, null, ModbusCode.Write_06, 1);
+        public ModbusRegisterEx SaveParamReq = new ModbusRegisterEx("保存参数", 0x001F, null, ModbusCode.WriteSingleReg06, 1);
 
-        public ModbusRegisterEx ToolSwitchReq = new ModbusRegisterEx("开关", 0x0020, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx SetWorkStateReq = new ModbusRegisterEx("设定工作状态", 0x0021, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx SetTempReq = new ModbusRegisterEx("设定温度", 0x0022, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx SetAirLevelReq = new ModbusRegisterEx("设定风量", 0x0023, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx SetPecentReq = new ModbusRegisterEx("设置百分比", 0x0024, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx SetWorkTimeReq = new ModbusRegisterEx("工作时间", 0x0025, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx ToolModelReq = new ModbusRegisterEx("工具型号", 0x0034, ModbusCode.Read_03, null, 5);
+        public ModbusRegisterEx ToolSwitchReq = new ModbusRegisterEx("开关", 0x0020, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx SetWorkStateReq = new ModbusRegisterEx("设定工作状态", 0x0021, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx SetTempReq = new ModbusRegisterEx("设定温度", 0x0022, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx SetAirLevelReq = new ModbusRegisterEx("设定风量", 0x0023, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx SetPecentReq = new ModbusRegisterEx("设置百分比", 0x0024, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx SetWorkTimeReq = new ModbusRegisterEx("工作时间", 0x0025, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx ToolModelReq = new ModbusRegisterEx("工具型号", 0x0034, ModbusCode.ReadHoldRegs03, null, 5);
 
-        public ModbusRegisterEx UserCompensateTempReq = new ModbusRegisterEx("用户补偿", 0x40, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx ParamLockReq = new ModbusRegisterEx("参数锁定", 0x41, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx ToolSaveParamReq = new ModbusRegisterEx("保存参数", 0x0042, null, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx StandbyTempReq = new ModbusRegisterEx("待机温度", 0x43, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx SleepTempReq = new ModbusRegisterEx("休眠温度", 0x44, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx StandbyTimeReq = new ModbusRegisterEx("待机时间", 0x45, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx SleepTimeReq = new ModbusRegisterEx("休眠时间", 0x46, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx HighTempModeReq = new ModbusRegisterEx("高温模式", 0x47, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx AlarmTempOffseUpperReq = new ModbusRegisterEx("高温度偏离报警", 0x48, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx AlarmTempOffseLowerReq = new ModbusRegisterEx("低温度偏离报警", 0x49, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx TinFeedModeReq = new ModbusRegisterEx("送锡模式", 0x4A, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx TinFeedUseModeReq = new ModbusRegisterEx("使用模式", 0x4B, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx TinFeedSpeedReq = new ModbusRegisterEx("送锡速度", 0x4C, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx TinFeedLengthReq = new ModbusRegisterEx("送锡长度", 0x4D, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx TinFeedIntervalReq = new ModbusRegisterEx("送锡间隔", 0x4F, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx ReturnTinLengthReq = new ModbusRegisterEx("回锡长度", 0x50, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx IonBalanceAlarmOffsetReq = new ModbusRegisterEx("离子平衡度偏离报警值", 0x51, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx AutoCleanPeriodReq = new ModbusRegisterEx("自动清扫周期", 0x52, ModbusCode.Read_03, ModbusCode.Write_06, 1);
+        public ModbusRegisterEx UserCompensateTempReq = new ModbusRegisterEx("用户补偿", 0x40, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx ParamLockReq = new ModbusRegisterEx("参数锁定", 0x41, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx ToolSaveParamReq = new ModbusRegisterEx("保存参数", 0x0042, null, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx StandbyTempReq = new ModbusRegisterEx("待机温度", 0x43, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx SleepTempReq = new ModbusRegisterEx("休眠温度", 0x44, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx StandbyTimeReq = new ModbusRegisterEx("待机时间", 0x45, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx SleepTimeReq = new ModbusRegisterEx("休眠时间", 0x46, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx HighTempModeReq = new ModbusRegisterEx("高温模式", 0x47, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx AlarmTempOffseUpperReq = new ModbusRegisterEx("高温度偏离报警", 0x48, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx AlarmTempOffseLowerReq = new ModbusRegisterEx("低温度偏离报警", 0x49, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx TinFeedModeReq = new ModbusRegisterEx("送锡模式", 0x4A, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx TinFeedUseModeReq = new ModbusRegisterEx("使用模式", 0x4B, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx TinFeedSpeedReq = new ModbusRegisterEx("送锡速度", 0x4C, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx TinFeedLengthReq = new ModbusRegisterEx("送锡长度", 0x4D, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx TinFeedIntervalReq = new ModbusRegisterEx("送锡间隔", 0x4F, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx ReturnTinLengthReq = new ModbusRegisterEx("回锡长度", 0x50, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx IonBalanceAlarmOffsetReq = new ModbusRegisterEx("离子平衡度偏离报警值", 0x51, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx AutoCleanPeriodReq = new ModbusRegisterEx("自动清扫周期", 0x52, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
-        public ModbusRegisterEx Quick1TempReq = new ModbusRegisterEx("快捷1温度", 0x60, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx Quick2TempReq = new ModbusRegisterEx("快捷2温度", 0x61, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx Quick3TempReq = new ModbusRegisterEx("快捷3温度", 0x62, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx Quick1AirLevelReq = new ModbusRegisterEx("快捷1风量", 0x63, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx Quick2AirLevelReq = new ModbusRegisterEx("快捷2风量", 0x64, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx Quick3AirLevelReq = new ModbusRegisterEx("快捷3风量", 0x65, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx Quick1WorkTimeReq = new ModbusRegisterEx("快捷1时间", 0x66, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx Quick2WorkTimeReq = new ModbusRegisterEx("快捷2时间", 0x67, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx Quick3WorkTimeReq = new ModbusRegisterEx("快捷3时间", 0x68, ModbusCode.Read_03, ModbusCode.Write_06, 1);
+        public ModbusRegisterEx Quick1TempReq = new ModbusRegisterEx("快捷1温度", 0x60, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx Quick2TempReq = new ModbusRegisterEx("快捷2温度", 0x61, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx Quick3TempReq = new ModbusRegisterEx("快捷3温度", 0x62, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx Quick1AirLevelReq = new ModbusRegisterEx("快捷1风量", 0x63, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx Quick2AirLevelReq = new ModbusRegisterEx("快捷2风量", 0x64, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx Quick3AirLevelReq = new ModbusRegisterEx("快捷3风量", 0x65, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx Quick1WorkTimeReq = new ModbusRegisterEx("快捷1时间", 0x66, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx Quick2WorkTimeReq = new ModbusRegisterEx("快捷2时间", 0x67, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx Quick3WorkTimeReq = new ModbusRegisterEx("快捷3时间", 0x68, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
 
-        public ModbusRegisterEx RealTempReq = new ModbusRegisterEx("实际温度", 0x80, ModbusCode.Read_03, null, 1);
-        public ModbusRegisterEx ExternalTempReq = new ModbusRegisterEx("外部温度", 0x81, ModbusCode.Read_03, null, 1);
-        public ModbusRegisterEx AirPressureValueReq = new ModbusRegisterEx("气压力值", 0x82, ModbusCode.Read_03, null, 1);
-        public ModbusRegisterEx IonBalanceReq = new ModbusRegisterEx("离子平衡度", 0x83, ModbusCode.Read_03, null, 1);
-        public ModbusRegisterEx EnviromentTempReq = new ModbusRegisterEx("环境温度", 0x84, ModbusCode.Read_03, null, 1);
-        public ModbusRegisterEx EnviromentHumidityReq = new ModbusRegisterEx("环境湿度", 0x85, ModbusCode.Read_03, null, 1);
-        public ModbusRegisterEx ErrorInfoReq = new ModbusRegisterEx("报错信息", 0x8A, ModbusCode.Read_03, null, 1);
-        public ModbusRegisterEx EsdStateReq = new ModbusRegisterEx("ESD状态", 0x8B, ModbusCode.Read_03, null, 1);
-        public ModbusRegisterEx WorkStateReq = new ModbusRegisterEx("工作状态", 0x8C, ModbusCode.Read_03, null, 1);
+        public ModbusRegisterEx RealTempReq = new ModbusRegisterEx("实际温度", 0x80, ModbusCode.ReadHoldRegs03, null, 1);
+        public ModbusRegisterEx ExternalTempReq = new ModbusRegisterEx("外部温度", 0x81, ModbusCode.ReadHoldRegs03, null, 1);
+        public ModbusRegisterEx AirPressureValueReq = new ModbusRegisterEx("气压力值", 0x82, ModbusCode.ReadHoldRegs03, null, 1);
+        public ModbusRegisterEx IonBalanceReq = new ModbusRegisterEx("离子平衡度", 0x83, ModbusCode.ReadHoldRegs03, null, 1);
+        public ModbusRegisterEx EnviromentTempReq = new ModbusRegisterEx("环境温度", 0x84, ModbusCode.ReadHoldRegs03, null, 1);
+        public ModbusRegisterEx EnviromentHumidityReq = new ModbusRegisterEx("环境湿度", 0x85, ModbusCode.ReadHoldRegs03, null, 1);
+        public ModbusRegisterEx ErrorInfoReq = new ModbusRegisterEx("报错信息", 0x8A, ModbusCode.ReadHoldRegs03, null, 1);
+        public ModbusRegisterEx EsdStateReq = new ModbusRegisterEx("ESD状态", 0x8B, ModbusCode.ReadHoldRegs03, null, 1);
+        public ModbusRegisterEx WorkStateReq = new ModbusRegisterEx("工作状态", 0x8C, ModbusCode.ReadHoldRegs03, null, 1);
         /// <summary>
         /// The running totals take 2 registers each, so their addresses step by 2: 0x8D, 0x8F,
         /// 0x91, 0x93. A new 2-register total must start at 0x95 or later.
         /// </summary>
-        public ModbusRegisterEx TotalWorkTimeReq = new ModbusRegisterEx("累计工作时间", 0x8D, ModbusCode.Read_03, null, 2);
-        public ModbusRegisterEx TotalErrorCountReq = new ModbusRegisterEx("累计错误次数", 0x8F, ModbusCode.Read_03, null, 2);
-        public ModbusRegisterEx TotalStandbyCountReq = new ModbusRegisterEx("累计待机次数", 0x91, ModbusCode.Read_03, null, 2);
-        public ModbusRegisterEx TotalSleepCountReq = new ModbusRegisterEx("累计休眠次数", 0x93, ModbusCode.Read_03, null, 2);
+        public ModbusRegisterEx TotalWorkTimeReq = new ModbusRegisterEx("累计工作时间", 0x8D, ModbusCode.ReadHoldRegs03, null, 2);
+        public ModbusRegisterEx TotalErrorCountReq = new ModbusRegisterEx("累计错误次数", 0x8F, ModbusCode.ReadHoldRegs03, null, 2);
+        public ModbusRegisterEx TotalStandbyCountReq = new ModbusRegisterEx("累计待机次数", 0x91, ModbusCode.ReadHoldRegs03, null, 2);
+        public ModbusRegisterEx TotalSleepCountReq = new ModbusRegisterEx("累计休眠次数", 0x93, ModbusCode.ReadHoldRegs03, null, 2);
 
-        public ModbusRegisterEx SuctionPenStateReq = new ModbusRegisterEx("吸笔状态", 0xC0, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx PowerPercentReq = new ModbusRegisterEx("功率", 0xC2, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx MinPowerReq = new ModbusRegisterEx("最小功率", 0xC5, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx MaxPowerReq = new ModbusRegisterEx("最大功率", 0xC6, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx RiseRateReq = new ModbusRegisterEx("升温速率", 0xC7, ModbusCode.Read_03, ModbusCode.Write_06, 1);
+        public ModbusRegisterEx SuctionPenStateReq = new ModbusRegisterEx("吸笔状态", 0xC0, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx PowerPercentReq = new ModbusRegisterEx("功率", 0xC2, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx MinPowerReq = new ModbusRegisterEx("最小功率", 0xC5, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx MaxPowerReq = new ModbusRegisterEx("最大功率", 0xC6, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx RiseRateReq = new ModbusRegisterEx("升温速率", 0xC7, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
 
-        public ModbusRegisterEx CalibrationPasswordReq = new ModbusRegisterEx("校准密码", 0xD0, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx CalibrationThAdReq = new ModbusRegisterEx("校准高端AD值", 0xD1, ModbusCode.Read_03, null, 1);
-        public ModbusRegisterEx CalibrationTlAdReq = new ModbusRegisterEx("校准低端AD值", 0xD2, ModbusCode.Read_03, null, 1);
-        public ModbusRegisterEx CalibrationThTempReq = new ModbusRegisterEx("校准高端温度", 0xD3, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx CalibrationTlTempReq = new ModbusRegisterEx("校准低端温度", 0xD4, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx CalibrationThSetTempReq = new ModbusRegisterEx("校准高端设定温度", 0xD5, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx CalibrationTlSetTempReq = new ModbusRegisterEx("校准低端设定温度", 0xD6, ModbusCode.Read_03, ModbusCode.Write_06, 1);
-        public ModbusRegisterEx CalibrationSetReq = new ModbusRegisterEx("校准设置", 0xD7, ModbusCode.Read_03, ModbusCode.Write_06, 1);
+        public ModbusRegisterEx CalibrationPasswordReq = new ModbusRegisterEx("校准密码", 0xD0, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx CalibrationThAdReq = new ModbusRegisterEx("校准高端AD值", 0xD1, ModbusCode.ReadHoldRegs03, null, 1);
+        public ModbusRegisterEx CalibrationTlAdReq = new ModbusRegisterEx("校准低端AD值", 0xD2, ModbusCode.ReadHoldRegs03, null, 1);
+        public ModbusRegisterEx CalibrationThTempReq = new ModbusRegisterEx("校准高端温度", 0xD3, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx CalibrationTlTempReq = new ModbusRegisterEx("校准低端温度", 0xD4, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx CalibrationThSetTempReq = new ModbusRegisterEx("校准高端设定温度", 0xD5, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx CalibrationTlSetTempReq = new ModbusRegisterEx("校准低端设定温度", 0xD6, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
+        public ModbusRegisterEx CalibrationSetReq = new ModbusRegisterEx("校准设置", 0xD7, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
-        public ModbusRegisterEx PeripheralRunReq = new ModbusRegisterEx("外设运行", 0xF0, ModbusCode.Read_03, ModbusCode.Write_06, 1);
+        public ModbusRegisterEx PeripheralRunReq = new ModbusRegisterEx("外设运行", 0xF0, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
 
-        public ModbusRegisterEx ProfileRunDataReq = new ModbusRegisterEx("曲线运行数据", 0xFA, ModbusCode.Read_03, null, 3);
-        public ModbusRegisterEx WorkProfileIdReq = new ModbusRegisterEx("工作曲线号", 0xFB, ModbusCode.Read_03, ModbusCode.Write_06, 1);
+        public ModbusRegisterEx ProfileRunDataReq = new ModbusRegisterEx("曲线运行数据", 0xFA, ModbusCode.ReadHoldRegs03, null, 3);
+        public ModbusRegisterEx WorkProfileIdReq = new ModbusRegisterEx("工作曲线号", 0xFB, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
         /// <summary>
         /// Count is 28 registers, written with function 0x10 because a single-register write (0x06)
         /// cannot carry more than one register. ProfileParameterRegister below lists 14 for the
         /// same address.
         /// </summary>
-        public ModbusRegisterEx ProfileParamReq = new ModbusRegisterEx("曲线参数", 0xFC, ModbusCode.Read_03, ModbusCode.Write_10, 28);
+        public ModbusRegisterEx ProfileParamReq = new ModbusRegisterEx("曲线参数", 0xFC, ModbusCode.ReadHoldRegs03, ModbusCode.WriteMultipleRegs10, 28);
 
         /// <summary>
         /// Second map of the same address space, described by access mode instead of function
@@ -383,7 +383,7 @@ namespace Beldebex.Machine.Requesters
             // Probes an address by reading the 5 model registers at 0x0002. It waits 300 ms per
             // attempt and resends up to 2 times, so a silent address costs a few hundred
             // milliseconds before the method returns false.
-            var response = ModbusClient.ReadHoldRegs03(session, address, 0x0002, 5, timeoutms: 300, reSendCount: 2);
+            var response = ModbusClient.ReadHoldRegs03(session, address, 0x0002, 5, timeout: 300, resendCount: 2);
             // A missing response and a response without read data are both treated as "not found".
             // The model is then set to null, so callers must check the return value before using
             // it.
@@ -422,7 +422,7 @@ namespace Beldebex.Machine.Requesters
             // Writes 0xff00 to register 0x0001, which ReturnToFactoryReq marks as write only. The
             // slave address comes from device.Address.Value cast to byte, so only its low 8 bits
             // are used.
-            return ModbusClient.WriteSingleReg06(device.Session, (byte)device.Address.Value, 0x0001, 0xff00, timeoutms: 300, reSendCount: 2);
+            return ModbusClient.WriteSingleReg06(device.Session, (byte)(int)device.Address.Value, 0x0001, 0xff00, timeout: 300, resendCount: 2);
         }
 
         /// <summary>
@@ -435,7 +435,7 @@ namespace Beldebex.Machine.Requesters
         {
             // true writes 1 and false writes 0 to the master switch at 0x0010. The timeout and
             // resend count match the other device commands.
-            return ModbusClient.WriteSingleReg06(device.Session, (byte)device.Address.Value, 0x0010, open ? (ushort)0x0001 : (ushort)0x0000, timeoutms: 300, reSendCount: 2);
+            return ModbusClient.WriteSingleReg06(device.Session, (byte)(int)device.Address.Value, 0x0010, open ? (ushort)0x0001 : (ushort)0x0000, timeout: 300, resendCount: 2);
         }
 
         /// <summary>
@@ -446,7 +446,7 @@ namespace Beldebex.Machine.Requesters
         public ModbusResponse SaveParameter(IDevice device)
         {
             // Writes 0x0001 to 0x001F to make the device save its parameters.
-            return ModbusClient.WriteSingleReg06(device.Session, (byte)device.Address.Value, 0x001f, 0x0001, timeoutms: 300, reSendCount: 2);
+            return ModbusClient.WriteSingleReg06(device.Session, (byte)(int)device.Address.Value, 0x001f, 0x0001, timeout: 300, resendCount: 2);
         }
 
         #endregion 实现 IRequester 接口
@@ -492,7 +492,7 @@ namespace Beldebex.Machine.Requesters
         {
             // Same write as ReturnToFactory, awaited. Keep the address, value and retry settings
             // in step with the synchronous form.
-            return await ModbusClient.WriteSingleReg06Async(device.Session, (byte)device.Address.Value, 0x0001, 0xff00, timeoutms: 300, reSendCount: 2);
+            return await ModbusClient.WriteSingleReg06Async(device.Session, (byte)(int)device.Address.Value, 0x0001, 0xff00, timeout: 300, resendCount: 2);
         }
 
         /// <summary>
@@ -504,7 +504,7 @@ namespace Beldebex.Machine.Requesters
         public async Task<ModbusResponse> SwitchAsync(IDevice device, bool open)
         {
             // Same write as Switch, awaited. true writes 1 and false writes 0 at 0x0010.
-            return await ModbusClient.WriteSingleReg06Async(device.Session, (byte)device.Address.Value, 0x0010, open ? (ushort)0x0001 : (ushort)0x0000, timeoutms: 300, reSendCount: 2);
+            return await ModbusClient.WriteSingleReg06Async(device.Session, (byte)(int)device.Address.Value, 0x0010, open ? (ushort)0x0001 : (ushort)0x0000, timeout: 300, resendCount: 2);
         }
 
         /// <summary>
@@ -515,7 +515,7 @@ namespace Beldebex.Machine.Requesters
         public async Task<ModbusResponse> SaveParameterAsync(IDevice device)
         {
             // Same write as SaveParameter, awaited: 0x0001 to 0x001F.
-            return await ModbusClient.WriteSingleReg06Async(device.Session, (byte)device.Address.Value, 0x001f, 0x0001, timeoutms: 300, reSendCount: 2);
+            return await ModbusClient.WriteSingleReg06Async(device.Session, (byte)(int)device.Address.Value, 0x001f, 0x0001, timeout: 300, resendCount: 2);
         }
 
         #endregion 异步

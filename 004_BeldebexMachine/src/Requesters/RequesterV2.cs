@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Beldebex.Communication.Protocol.Modbus;
 using Beldebex.Communication.Sessions;
-using Beldebex.Machine.DeviceBase;
 using Beldebex.Machine.Tools;
 
 namespace Beldebex.Machine.Requesters
@@ -391,7 +390,7 @@ namespace Beldebex.Machine.Requesters
         /// <summary>
         /// 曲线参数
         /// </summary>
-        public ModbusRegisterEx ProfileParamReq = new ModbusRegisterEx("曲线参数", 0x00FC, ModbusCode.ReadHoldRegs03, ModbusCode.WriteMutlReg16, 28);
+        public ModbusRegisterEx ProfileParamReq = new ModbusRegisterEx("曲线参数", 0x00FC, ModbusCode.ReadHoldRegs03, ModbusCode.WriteMultipleRegs10, 28);
 
         #endregion
 
@@ -1001,7 +1000,7 @@ namespace Beldebex.Machine.Requesters
             // Factory reset writes 0xFF00 to register 0x0001 with function 06. It does not write
             // 1, so the value must stay as it is to trigger the reset. The address byte comes from
             // the device's current Address value, so a value above 255 is truncated by the cast.
-            return ModbusClient.WriteSingleReg06(device.Session, (byte)device.Address.Value,
+            return ModbusClient.WriteSingleReg06(device.Session, (byte)(int)device.Address.Value,
                                 0x0001, 0xFF00);
         }
 
@@ -1013,7 +1012,7 @@ namespace Beldebex.Machine.Requesters
             // The master switch register 0x0010 takes 1 for on and 0 for off. This is the same
             // register as SwitchReq. The write goes straight out and does not update any bound
             // setting.
-            return ModbusClient.WriteSingleReg06(device.Session, (byte)device.Address.Value,
+            return ModbusClient.WriteSingleReg06(device.Session, (byte)(int)device.Address.Value,
                                 0x0010, (ushort)(open ? 1 : 0));
         }
 
@@ -1025,7 +1024,7 @@ namespace Beldebex.Machine.Requesters
             // Writing 1 to register 0x001F asks the device to store its current parameters. Values
             // written before this call may not persist otherwise. This is the device-level save;
             // tools use the separate register 0x0042.
-            return ModbusClient.WriteSingleReg06(device.Session, (byte)device.Address.Value,
+            return ModbusClient.WriteSingleReg06(device.Session, (byte)(int)device.Address.Value,
                                  0x001F, 0x0001);
         }
 
@@ -1067,7 +1066,7 @@ namespace Beldebex.Machine.Requesters
         {
             // This is the same request as ReturnToFactory: value 0xFF00 to register 0x0001. Both
             // versions must be kept identical.
-            return await ModbusClient.WriteSingleReg06Async(device.Session, (byte)device.Address.Value,
+            return await ModbusClient.WriteSingleReg06Async(device.Session, (byte)(int)device.Address.Value,
                                 0x0001, 0xFF00);
         }
 
@@ -1077,7 +1076,7 @@ namespace Beldebex.Machine.Requesters
         public async Task<ModbusResponse> SwitchAsync(IDevice device, bool open)
         {
             // This is the same request as Switch: 1 or 0 to register 0x0010.
-            return await ModbusClient.WriteSingleReg06Async(device.Session, (byte)device.Address.Value,
+            return await ModbusClient.WriteSingleReg06Async(device.Session, (byte)(int)device.Address.Value,
                                 0x0010, (ushort)(open ? 1 : 0));
         }
 
@@ -1087,7 +1086,7 @@ namespace Beldebex.Machine.Requesters
         public async Task<ModbusResponse> SaveParameterAsync(IDevice device)
         {
             // This is the same request as SaveParameter: value 1 to register 0x001F.
-            return await ModbusClient.WriteSingleReg06Async(device.Session, (byte)device.Address.Value,
+            return await ModbusClient.WriteSingleReg06Async(device.Session, (byte)(int)device.Address.Value,
                                  0x001F, 0x0001);
         }
 

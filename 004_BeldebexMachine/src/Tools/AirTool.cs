@@ -14,7 +14,7 @@ using System.Threading.Tasks;
 namespace Beldebex.Machine.Tools
 {
     /// <summary>
-    /// Hot-air gun tool. With protocol version "1", one register block carries temperature, air
+    /// Hot-air gun tool. With protocol version "0.4", one register block carries temperature, air
     /// level and time together. Other versions read and write each setting on its own.
     /// </summary>
     public class AirTool : ToolBase
@@ -214,13 +214,13 @@ namespace Beldebex.Machine.Tools
             QuickWorkTime1 = new Setting(this, DeviceLangs.QuickWorkTime1, Unit.Second);
 
 
-            QuickTemp2 = new TemperatureSetting(this, DeviceLangs.QuickTemp1);
+            QuickTemp2 = new TemperatureSetting(this, DeviceLangs.QuickTemp2);
             QuickAirLevel2 = new Setting(this, DeviceLangs.QuickAirLevel2, Unit.Percent);
-            QuickWorkTime2 = new Setting(this, DeviceLangs.QuickWorkTime3, Unit.Second);
+            QuickWorkTime2 = new Setting(this, DeviceLangs.QuickWorkTime2, Unit.Second);
 
 
             QuickTemp3 = new TemperatureSetting(this, DeviceLangs.QuickTemp3);
-            QuickAirLevel3 = new Setting(this, DeviceLangs.QuickAirLevel2, Unit.Percent);
+            QuickAirLevel3 = new Setting(this, DeviceLangs.QuickAirLevel3, Unit.Percent);
             QuickWorkTime3 = new Setting(this, DeviceLangs.QuickWorkTime3, Unit.Second);
             CompensateTemp = new TemperatureSetting(this, DeviceLangs.CompensateTemp);
             // The choices come from ParameterLockValue and the default is its second entry, so
@@ -280,9 +280,9 @@ namespace Beldebex.Machine.Tools
 
             var mresp = await Temp.ReadAsync();
 
-            // With version "1", the Temp read hook also fills AirLevel from the same block, so no
+            // With version "0.4", the Temp read hook also fills AirLevel from the same block, so no
             // second read is sent.
-            if (OnwerDevice.Requester.Version == "1")
+            if (OnwerDevice.Requester.Version == "0.4")
             {
                 if (mresp?.ReadResp != null && Temp.Value != null)
                 {
@@ -326,7 +326,7 @@ namespace Beldebex.Machine.Tools
             // fills them.
             if (Quicks[0] == null) return;
 
-            if (OnwerDevice.Requester.Version == "1")
+            if (OnwerDevice.Requester.Version == "0.4")
             {
                 for (int i = 0; i < Quicks.Length; i++)
                 {
@@ -334,7 +334,7 @@ namespace Beldebex.Machine.Tools
 
                     for (int j = 1; j < Quicks.Length; j++)
                     {
-                        DetailSettings.Insert(i + j, Quicks[i][j]);
+                        DetailSettings.Insert(head + j, Quicks[i][j]);
                     }
                 }
 
