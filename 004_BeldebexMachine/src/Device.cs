@@ -222,11 +222,16 @@ namespace Beldebex.Machine
         {
             Dictionary<int, int> dic = new Dictionary<int, int>();
 
+            // An air tool has two nodes (Index and Index + 1), so the keys of every tool after it
+            // move up one to stay apart and in the order of GetRealtimeProfileNames.
+            int shift = 0;
             for (int i = 1; i < Tools.Count; i++)
             {
                 var profs = await (Tools[i] as IProfile).ReadRealtimeProfileNodesAsync();
                 foreach (var prof in profs)
-                    dic.Add(prof.Key, prof.Value);
+                    dic.Add(prof.Key + shift, prof.Value);
+                if (Tools[i] is AirTool)
+                    shift++;
             }
             return dic;
         }

@@ -94,10 +94,11 @@ namespace Beldebex.Machine.Requesters
             set
             {
                 _Count = value;
-                // Re-applies the current IsWritable state so WriteCode follows the new Count: a
-                // one-register block gets 06 and any other count gets 10. An explicitly chosen
-                // write code, such as 05, is replaced whenever WriteCode is non-null.
-                IsWritable = IsWritable;
+                // Re-applies the current IsWritable state so a register write code follows the new
+                // Count: a one-register block gets 06 and any other count gets 10. A coil write
+                // (05) is kept.
+                if (WriteCode != ModbusCode.WriteSingleCoil05)
+                    IsWritable = IsWritable;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Count"));
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Length"));
             }
@@ -128,7 +129,7 @@ namespace Beldebex.Machine.Requesters
             Register = register;
             ReadCode = readCode;
             WriteCode = writeCode;
-            // Count is set last, so the rule above overrides a non-null writeCode argument.
+            // Count is set last, so the rule above overrides a non-null register writeCode argument.
             Count = count;
         }
         public object Clone()

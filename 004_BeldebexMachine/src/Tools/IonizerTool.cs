@@ -120,10 +120,10 @@ namespace Beldebex.Machine.Tools
             return new Dictionary<string, Type>()
             {
                 {
-                    "ion_balance", typeof(int)
+                    $"tool{Index + 1}_ion_balance", typeof(int)
                 },
                 {
-                    "error_info", typeof(string)
+                    $"tool{Index + 1}_error_info", typeof(string)
                 }
             };
         }

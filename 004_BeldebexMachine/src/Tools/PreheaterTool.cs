@@ -198,7 +198,7 @@ namespace Beldebex.Machine.Tools
             return new Dictionary<string, Type>()
             {
                 {
-                    "temp", typeof(int)
+                    $"tool{Index + 1}_temp", typeof(int)
                 },
             };
         }
