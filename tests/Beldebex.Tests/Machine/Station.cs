@@ -28,11 +28,11 @@ namespace Beldebex.Tests.Machine
                 dir = Path.GetDirectoryName(dir);
             _Line = new SerialLine();
             _Station = Process.Start(new ProcessStartInfo("mono",
-                $"\"{Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Station.exe")}\" {_Line.A} \"{Path.Combine(dir, "stubs", "Station", "data", dataFile)}\"")
+                $"\"{Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Station.exe")}\" {_Line.PortA} \"{Path.Combine(dir, "stubs", "Station", "data", dataFile)}\"")
             { UseShellExecute = false, RedirectStandardOutput = true });
             var ready = _Station.StandardOutput.ReadLineAsync();
             Assert.True(ready.Wait(20000) && ready.Result == "ready", "station did not start");
-            Session = new UartSession { PortName = _Line.B, BaudRate = 115200 };
+            Session = new UartSession { PortName = _Line.PortB, BaudRate = 115200 };
             Session.Open();
         }
 
