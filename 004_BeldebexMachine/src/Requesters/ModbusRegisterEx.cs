@@ -5,8 +5,6 @@ using System.Threading.Tasks;
 using System.Xml.Serialization;
 using Beldebex.Communication.Protocol.Modbus;
 using Beldebex.Communication.Sessions;
-using Beldebex.Machine.Classes;
-using Beldebex.Machine.Stuffs;
 using Beldebex.Machine.Tools;
 
 namespace Beldebex.Machine.Requesters
@@ -96,10 +94,11 @@ namespace Beldebex.Machine.Requesters
             set
             {
                 _Count = value;
-                // Re-applies the current IsWritable state so WriteCode follows the new Count: a
-                // one-register block gets 06 and any other count gets 10. An explicitly chosen
-                // write code, such as 05, is replaced whenever WriteCode is non-null.
-                IsWritable = IsWritable;
+                // Re-applies the current IsWritable state so a register write code follows the new
+                // Count: a one-register block gets 06 and any other count gets 10. A coil write
+                // (05) is kept.
+                if (WriteCode != ModbusCode.WriteSingleCoil05)
+                    IsWritable = IsWritable;
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Count"));
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Length"));
             }
@@ -130,7 +129,7 @@ namespace Beldebex.Machine.Requesters
             Register = register;
             ReadCode = readCode;
             WriteCode = writeCode;
-            // Count is set last, so the rule above overrides a non-null writeCode argument.
+            // Count is set last, so the rule above overrides a non-null register writeCode argument.
             Count = count;
         }
         public object Clone()
@@ -168,6 +167,9 @@ namespace Beldebex.Machine.Requesters
                     break;
                 case ModbusCode.ReadCoilStatus01:
                     response = await ModbusClient.ReadCoilStatus01Async(session, addr, reg, Count, cancellationToken, timoeut, resendCount);
+                    break;
+                // None sends nothing: the ReadDone hook makes the reply.
+                case ModbusCode.None:
                     break;
             }
             if (ReadDone != null)
