@@ -24,7 +24,7 @@ namespace Beldebex.Tests.Machine
         public async Task M9_RequesterV10_drives_its_station()
         {
             var requester = new RequesterV10();
-            Assert.Equal("BK-3300", StringSetting.BytesToString(await requester.FindAsync(_Station.Session, 1)));
+            Assert.Equal("STATION-10", StringSetting.BytesToString(await requester.FindAsync(_Station.Session, 1)));
             Assert.Equal(10, await requester.TryReadVesionAsync(_Station.Session, 1));
             var device = _Station.Device(requester, 2);
             await device.RefreshAsync(null);

@@ -30,7 +30,7 @@ namespace Beldebex.Tests.Machine
         {
             var requester = new RequesterV2();
             var model = await requester.FindAsync(_Station.Session, 1);
-            Assert.Equal("BK-2000A", StringSetting.BytesToString(model));
+            Assert.Equal("STATION-2", StringSetting.BytesToString(model));
             Assert.True(requester.Find(_Station.Session, 1, out var again));
             Assert.Equal(model, again);
             Assert.Equal(2, await requester.TryReadVesionAsync(_Station.Session, 1));
@@ -170,7 +170,7 @@ namespace Beldebex.Tests.Machine
             Assert.Equal("Minute", solder.StandbyOnDelay.Unit.LanguageKey);
             Assert.Equal("Normal", solder.WorkState.Text);
             Assert.Equal("None", solder.Error.Text);
-            Assert.Equal("T12-K", solder.Model.Text);
+            Assert.Equal("IRON-1", solder.Model.Text);
             Assert.Equal("2,1,0,0,0,0", device.ToolTypes.Text);
             Assert.Equal("V2", device.ProtocolVersion.Text);
 
@@ -188,7 +188,7 @@ namespace Beldebex.Tests.Machine
             var device = _Station.Device(requester, 2);
             await device.RefreshAsync(null);
             var air = (AirTool)device.Tools[2];
-            Assert.Equal("H-8610", air.Model.Value);
+            Assert.Equal("AIR-1", air.Model.Value);
             Assert.Equal(60, air.SetAirLevel.Value);
             await air.SetAirLevel.WriteAsync(70);
             Assert.Equal(70, await _Station.Holding(0x23));
