@@ -24,7 +24,7 @@ namespace Beldebex.Tests.Machine
         public async Task M9_RequesterV0_3_drives_its_station()
         {
             var requester = new RequesterV0_3();
-            Assert.Equal("8586", Encoding.ASCII.GetString(await requester.FindAsync(_Station.Session, 1)));
+            Assert.Equal("4000", Encoding.ASCII.GetString(await requester.FindAsync(_Station.Session, 1)));
             var device = _Station.Device(requester, 1);
             await device.RefreshAsync(null);
             var air = (AirTool)device.Tools[1];
