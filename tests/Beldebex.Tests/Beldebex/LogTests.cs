@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Beldebex.Extention.Debug;
 using Extention.Debug;
 using Xunit;
@@ -65,15 +66,15 @@ namespace Beldebex.Tests.Beldebex
         }
 
         [Fact]
-        public void Logx_writes_stamped_lines_after_the_startup_text_and_raises_Wrote()
+        public async Task Logx_writes_stamped_lines_after_the_startup_text_and_raises_Wrote()
         {
             var logx = new Logx { StartupText = new[] { "started" } };
             int wrote = 0;
             logx.Wrote += (sender, text) => Interlocked.Increment(ref wrote);
             logx.Write("plain {0}", 1);
-            logx.WriteAsync("async {0}", 2).Wait();
+            await logx.WriteAsync("async {0}", 2);
             logx.WriteBytes("rx", new byte[] { 1, 0xAB, 2 }, 2);
-            logx.WriteBytesAsync("tx", new byte[] { 3 }, 1).Wait();
+            await logx.WriteBytesAsync("tx", new byte[] { 3 }, 1);
             logx.Close();
 
             var lines = File.ReadAllLines(Path.Combine(dir, "Log-" + DateTime.Now.ToString("yyyyMMdd") + "-(1).txt"));
