@@ -32,6 +32,9 @@ namespace Beldebex.Tests.Communication
             _Line.Dispose();
         }
 
+        // The peer answers on a thread of its own: the pool may be busy with other tests' blocking reads.
+        private static Task Peer(Action answer) => Task.Factory.StartNew(answer, CancellationToken.None, TaskCreationOptions.LongRunning, TaskScheduler.Default);
+
         private static byte[] Hex(string hex) => hex.Split(' ').Select(h => Convert.ToByte(h, 16)).ToArray();
 
         private byte[] PeerRead(int count)
@@ -46,7 +49,7 @@ namespace Beldebex.Tests.Communication
         public async Task ExchangesBlockingAndAsync()
         {
             _Session.Open();
-            var peer = Task.Run(() =>
+            var peer = Peer(() =>
             {
                 Assert.Equal(Hex("01 03 00 00 00 01 84 0A"), PeerRead(8));
                 _Peer.Write(Hex("01 03 02 00 2A 39 9B"), 0, 7);
@@ -67,7 +70,7 @@ namespace Beldebex.Tests.Communication
             // Stale input is drained before the request goes out, and the request stays intact.
             _Peer.Write(Hex("01 03 02 00 63 F8 6D"), 0, 7);
             Thread.Sleep(100);
-            var peer = Task.Run(() =>
+            var peer = Peer(() =>
             {
                 Assert.Equal(Hex("01 03 00 00 00 01 84 0A"), PeerRead(8));
                 _Peer.Write(Hex("01 03 02 00 2A 39 9B"), 0, 7);
@@ -77,7 +80,7 @@ namespace Beldebex.Tests.Communication
 
             // A reply from another address is skipped and the request is resent when its time is
             // up; the reply that comes in two parts is put together.
-            peer = Task.Run(() =>
+            peer = Peer(() =>
             {
                 PeerRead(8);
                 _Peer.Write(Hex("02 03 02 00 2A 7D 9B"), 0, 7);
@@ -94,7 +97,7 @@ namespace Beldebex.Tests.Communication
         public async Task SecureProCarriesAModbusExchange()
         {
             _Session.Open();
-            var peer = Task.Run(() =>
+            var peer = Peer(() =>
             {
                 Assert.Equal(Hex("05 01 00 00 00 09 00 01 03 00 00 00 01 84 0A 15 59"), PeerRead(17));
                 _Peer.Write(Hex("05 01 80 00 00 08 00 01 03 02 00 2A 39 9B D2 3B"), 0, 16);
