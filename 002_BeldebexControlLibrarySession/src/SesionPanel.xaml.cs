@@ -110,7 +110,10 @@ namespace Beldebex.ControlLibrary.Session
 					{
 						this.Default.Close();
 					}
-					this.UpdateSessionDataReceivedEvent(this.Default);
+					if (this.RecevieConfig.IsShow)
+					{
+						this.UpdateSessionDataReceivedEvent(this.Default);
+					}
 				}
 				catch (Exception ex)
 				{

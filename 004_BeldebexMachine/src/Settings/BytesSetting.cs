@@ -34,7 +34,7 @@ public class BytesSetting : Setting
         var sb = new StringBuilder();
         foreach (byte b in (byte[])Value)
         {
-            sb.Append(GetString(b) + ",");
+            sb.Append(GetString((int)b) + ",");
         }
         // Removes the trailing separator; an empty array gives an empty string.
         return sb.ToString().TrimEnd(',');

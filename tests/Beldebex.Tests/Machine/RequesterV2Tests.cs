@@ -171,7 +171,7 @@ namespace Beldebex.Tests.Machine
             Assert.Equal("Normal", solder.WorkState.Text);
             Assert.Equal("None", solder.Error.Text);
             Assert.Equal("IRON-1", solder.Model.Text);
-            Assert.Equal("2,1,0,0,0,0", device.ToolTypes.Text);
+            Assert.Equal("Solder,Air", device.ToolTypes.Text);
             Assert.Equal("V2", device.ProtocolVersion.Text);
 
             device.UpdateTools(new byte[] { 7 });
