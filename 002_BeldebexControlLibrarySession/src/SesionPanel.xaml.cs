@@ -153,6 +153,7 @@ namespace Beldebex.ControlLibrary.Session
 			{
 				if (this.SendConfig.IsShow)
 				{
+					this.UartSession.DataSent -= this.OnSessionDataSent;
 					this.UartSession.DataSent += this.OnSessionDataSent;
 					return;
 				}
@@ -295,7 +296,7 @@ namespace Beldebex.ControlLibrary.Session
 
 		public void Send(string data)
 		{
-			this.Sessions.ForEach(delegate(ISession s)
+			this.Sessions.ToList().ForEach(delegate(ISession s)
 			{
 				s.Send(0, data);
 			});
@@ -303,7 +304,7 @@ namespace Beldebex.ControlLibrary.Session
 
 		public void Send(byte[] data)
 		{
-			this.Sessions.ForEach(delegate(ISession s)
+			this.Sessions.ToList().ForEach(delegate(ISession s)
 			{
 				s.Send(0, data, 0, data.Length, null);
 			});

@@ -66,6 +66,35 @@ namespace Beldebex.Tests.Beldebex
         }
 
         [Fact]
+        public void Log_keeps_writing_after_a_first_log_line_with_a_brace()
+        {
+            // A domain of its own gives a fresh static log, whose task reads FirstLogs when it starts.
+            var domain = AppDomain.CreateDomain("log", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.DoCallBack(LogWithBraceInFirstLogs);
+                string heard = (string)domain.GetData("heard");
+                Assert.Contains("# first {x}", heard);
+                Assert.Contains("# after", heard);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static void LogWithBraceInFirstLogs()
+        {
+            var heard = new StringBuilder();
+            log.FirstLogs = new[] { "first {x}" };
+            log.Write += text => { lock (heard) heard.Append(text); };
+            log.w("after");
+            for (int i = 0; i < 50 && !heard.ToString().Contains("# after"); i++)
+                Thread.Sleep(100);
+            AppDomain.CurrentDomain.SetData("heard", heard.ToString());
+        }
+
+        [Fact]
         public async Task Logx_writes_stamped_lines_after_the_startup_text_and_raises_Wrote()
         {
             var logx = new Logx { StartupText = new[] { "started" } };

@@ -73,8 +73,8 @@ namespace Beldebex.Extention
 
         public ConstValues()
         {
-            // Range(100, 922) plus 5 gives 105 to 1026. Then 80 is put first and 1022 is appended.
-            Enumerable.ToList<int>(Enumerable.Range(100, 922)).ForEach(delegate (int i)
+            // Range(100, 917) plus 5 gives 105 to 1021. Then 80 is put first and 1022 is appended.
+            Enumerable.ToList<int>(Enumerable.Range(100, 917)).ForEach(delegate (int i)
             {
                 int item = i + 5;
                 Temperatures.Add(item);
@@ -95,7 +95,8 @@ namespace Beldebex.Extention
                 {
                     Powers.Add(new Tuple<object, string>(num, num.ToString()));
                 }
-                // RiseRates is 0 ("Close") and then 1 to 36. WorkTimeTuple runs 0 to 50.
+                // RiseRates is 0 ("Close") and then 1 to 36. WorkTimeTuple is 0 ("Close") and then 1
+                // to 50.
                 if (i <= 50)
                 {
                     if (i == 0)
@@ -109,7 +110,10 @@ namespace Beldebex.Extention
                         // shows as "1.5" or "1,5".
                         RiseRates.Add(new Tuple<object, string>(i, ((double)i / 10.0).ToString()));
                     }
-                    WorkTimeTuple.Add(new Tuple<object, string>(i, i.ToString()));
+                    if (i != 0)
+                    {
+                        WorkTimeTuple.Add(new Tuple<object, string>(i, i.ToString()));
+                    }
                 }
             });
             // 50 to 949.
@@ -117,10 +121,10 @@ namespace Beldebex.Extention
             {
                 return i + 50;
             }));
-            // Range(-90, 180) plus 5 gives -85 to 94. The tuple list below covers -90 to 90.
-            CompensateTemperatures.AddRange(Enumerable.ToList(Enumerable.Range(-90, 180)).Select(delegate (int i)
+            // -90 to 90, as the tuple list below.
+            CompensateTemperatures.AddRange(Enumerable.ToList(Enumerable.Range(-90, 181)).Select(delegate (int i)
             {
-                return i + 5;
+                return i;
             }));
             CompensateTemperatures1.AddRange(Enumerable.ToList(Enumerable.Range(-90, 181)).Select(delegate (int i)
             {
@@ -135,12 +139,12 @@ namespace Beldebex.Extention
             Delays1.AddRange(from r in Enumerable.Range(1, 60)
                              select new Tuple<object, string>(r, r.ToString()));
             Delays1.Insert(0, new Tuple<object, string>(0, "Close"));
-            // Range(20, 155) plus 5 gives 25 to 179. Then 176 is appended and "Close" (value 0 in
+            // Range(20, 151) plus 5 gives 25 to 175. Then 176 is appended and "Close" (value 0 in
             // the tuple form) is put first.
-            AlarmTemperatures.AddRange(Enumerable.Range(20, 155).Select((int i) => (i + 5).ToString()));
+            AlarmTemperatures.AddRange(Enumerable.Range(20, 151).Select((int i) => (i + 5).ToString()));
             AlarmTemperatures.Add(176.ToString());
             AlarmTemperatures.Insert(0, "Close");
-            AlarmTemperatures1.AddRange(Enumerable.Range(20, 155).Select((int i) => new Tuple<object, string>(i + 5, (i + 5).ToString())));
+            AlarmTemperatures1.AddRange(Enumerable.Range(20, 151).Select((int i) => new Tuple<object, string>(i + 5, (i + 5).ToString())));
             AlarmTemperatures1.Add(new Tuple<object, string>(176, 176.ToString()));
             AlarmTemperatures1.Insert(0, new Tuple<object, string>(0, "Close"));
             HighHeatModes.Add(new Tuple<object, string>(0, "NormalMode"));

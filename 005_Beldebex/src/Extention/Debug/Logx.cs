@@ -154,12 +154,15 @@ namespace Extention.Debug
         /// </summary>
         public void Close()
         {
-            this.Flush();
-            if (this.__StreamWriter != null)
+            lock (_StreamWriterLock)
             {
-                this.__StreamWriter.Close();
-                this.__StreamWriter.Dispose();
-                this.__StreamWriter = null;
+                this.Flush();
+                if (this.__StreamWriter != null)
+                {
+                    this.__StreamWriter.Close();
+                    this.__StreamWriter.Dispose();
+                    this.__StreamWriter = null;
+                }
             }
         }
     }

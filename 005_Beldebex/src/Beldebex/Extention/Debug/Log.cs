@@ -49,7 +49,7 @@ namespace Beldebex.Extention.Debug
 			{
 				foreach (var item in FirstLogs)
 				{
-					log.AppendFormat("[" + DateTime.Now.ToString("dd HH:mm:ss") + "]# " + item+ "\r\n");
+					log.Append("[" + DateTime.Now.ToString("dd HH:mm:ss") + "]# " + item+ "\r\n");
 				}
 			}
 			while (true)
@@ -236,7 +236,7 @@ namespace Beldebex.Extention.Debug
 			}
 			catch (Exception e)
 			{
-				log.sw(e.Message);
+				log.sw("{0}", e.Message);
 			}
 			_LogStreamWriter = null;
 			_IsWrote = false;
@@ -272,7 +272,7 @@ namespace Beldebex.Extention.Debug
 				{
 					createFile("");
 				}
-				log.sw(e.Message);
+				log.sw("{0}", e.Message);
 			}
 		}
 		private static void put(LogData data)
