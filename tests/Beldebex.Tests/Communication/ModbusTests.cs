@@ -44,6 +44,8 @@ namespace Beldebex.Tests.Communication
             var exception = ModbusResponse.Parse(Hex("01 83 0C 41 35 00 00"), 0, 5);
             Assert.Equal(Hex("01 83 0C 41 35"), exception.Frame);
             Assert.False(string.IsNullOrEmpty(exception.ExceptionResp.Text));
+            // Error code 6 is the device-busy reply.
+            Assert.Equal(ModbusException.SlaveDeviceBusy, ModbusResponse.Parse(Hex("01 83 06 C1 32"), 0, 5).ExceptionResp.Code);
             // The echo of a multiple-register write carries the count.
             var echo = ModbusResponse.Parse(Hex("01 10 00 10 00 02 40 0D 00 00"), 0, 8);
             Assert.Equal(ModbusResponseType.Write, echo.Type);
@@ -64,8 +66,10 @@ namespace Beldebex.Tests.Communication
             Assert.Null(SecureProResponse.ParseTransModbus(5, bad, 0, bad.Length, out var end, out _));
             Assert.Equal(1, end);
             var empty = Hex("05 01 80 00 00 01 00 4F 9F");
-            Assert.NotNull(SecureProResponse.ParseTransModbus(5, empty, 0, empty.Length, out end, out var modbus));
+            var reply = SecureProResponse.ParseTransModbus(5, empty, 0, empty.Length, out end, out var modbus);
             Assert.Null(modbus);
+            // The sequence number is byte 1 and the flag byte 2, as Pack puts them.
+            Assert.Equal(((byte)1, SecureProFlag.Repsonse), (reply.SequenceNumber, reply.Flag));
         }
     }
 }

@@ -77,6 +77,16 @@ namespace Beldebex.Tests.Communication
             });
             Assert.Equal(42, ModbusClient.ReadHoldRegs03(_Session, 1, 0, 1).ReadResp.U16Data);
             await peer;
+            // The same for an async request.
+            _Peer.Write(Hex("01 03 02 00 63 F8 6D"), 0, 7);
+            Thread.Sleep(100);
+            peer = Peer(() =>
+            {
+                Assert.Equal(Hex("01 03 00 00 00 01 84 0A"), PeerRead(8));
+                _Peer.Write(Hex("01 03 02 00 2A 39 9B"), 0, 7);
+            });
+            Assert.Equal(42, (await ModbusClient.ReadHoldRegs03Async(_Session, 1, 0, 1)).ReadResp.U16Data);
+            await peer;
 
             // A reply from another address is skipped and the request is resent when its time is
             // up; the reply that comes in two parts is put together.
@@ -90,6 +100,15 @@ namespace Beldebex.Tests.Communication
                 _Peer.Write(Hex("00 2A 39 9B"), 0, 4);
             });
             Assert.Equal(42, ModbusClient.ReadHoldRegs03(_Session, 1, 0, 1).ReadResp.U16Data);
+            await peer;
+
+            // The right reply right after one from another address is taken without a resend.
+            peer = Peer(() =>
+            {
+                PeerRead(8);
+                _Peer.Write(Hex("02 03 02 00 2A 7D 9B 01 03 02 00 2A 39 9B"), 0, 14);
+            });
+            Assert.Equal(42, ModbusClient.ReadHoldRegs03(_Session, 1, 0, 1, resendCount: 0).ReadResp.U16Data);
             await peer;
         }
 

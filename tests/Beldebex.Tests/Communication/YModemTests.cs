@@ -65,7 +65,18 @@ namespace Beldebex.Tests.Communication
                 Send(ymodem, YModem.CmdC);
                 var frames = new List<byte[]> { Send(ymodem, YModem.CmdACK), Send(ymodem, YModem.CmdACK) };
                 Send(ymodem, YModem.CmdCAN);
+                // The cancelled transfer has closed the file, and the next one keeps to 1K blocks.
+                new FileStream(path, FileMode.Open, FileAccess.Write, FileShare.None).Dispose();
+                Send(ymodem, YModem.CmdC);
+                frames.Add(Send(ymodem, YModem.CmdACK));
                 Assert.All(frames, f => Assert.Equal((YModem.CmdSTX, 3 + 1024 + 2), (f[0], f.Length)));
+
+                // The 'C' after the second EOT's ACK may come in a read of its own.
+                Send(ymodem, YModem.CmdACK);
+                Assert.Equal(new[] { YModem.CmdEOT }, Send(ymodem, YModem.CmdACK));
+                Send(ymodem, YModem.CmdNAK);
+                Assert.Null(Send(ymodem, YModem.CmdACK));
+                Assert.Equal(new byte[] { YModem.CmdSOH, 0, 0xFF }, Send(ymodem, YModem.CmdC).Take(3));
             }
             finally
             {

@@ -249,10 +249,9 @@ namespace Beldebex.Communication.Protocol.Modbus
         /// </summary>
         public static ModbusResponse Parse(byte[] buffer, int startIndex, int length)
         {
-            // The code byte is read at i + 1. The Is* checks also read past i before they test the
-            // length. The buffer must therefore hold bytes beyond length, or an
-            // IndexOutOfRangeException can be thrown near the end of the scan.
-            for (int i = startIndex; i < length; i++)
+            // The shortest frame, an error reply, is 5 bytes, so the scan stops where fewer remain
+            // and the code byte at i + 1 and the Is* checks stay inside length.
+            for (int i = startIndex; i <= length - 5; i++)
             {
                 
                 int endIndex;

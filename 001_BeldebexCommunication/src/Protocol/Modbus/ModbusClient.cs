@@ -312,6 +312,7 @@ namespace Beldebex.Communication.Protocol.Modbus
                     int sendTick = System.Environment.TickCount;
                     int spanTick = 0;
                     int recvOffset = 0;
+                    int parseOffset = 0;
                     for (; spanTick < timeout; spanTick = System.Environment.TickCount - sendTick)
                     {
                         // Each read waits only for what is left of this attempt's window. For
@@ -325,9 +326,12 @@ namespace Beldebex.Communication.Protocol.Modbus
 
                         ModbusResponse r;
 
-                        // A read that returns no bytes does not trigger a new parse attempt.
-                        if (n > 0 && ModbusProtocol.ExtractResponse(recvBuf, 0, recvOffset, out r))
+                        // A read that returns no bytes does not trigger a new parse attempt. Each
+                        // parse starts past the frames already taken, so a rejected reply is not
+                        // found again and the replies after it in the buffer are parsed at once.
+                        while (n > 0 && ModbusProtocol.ExtractResponse(recvBuf, parseOffset, recvOffset, out r))
                         {
+                            parseOffset += r.Frame.Length;
                             if (r.Addr != addr)
                             {
                                 // The last frame with a wrong address is kept and handed back in
@@ -466,6 +470,7 @@ namespace Beldebex.Communication.Protocol.Modbus
                     int sendTick = System.Environment.TickCount;
                     int spanTick = 0;
                     int recvOffset = 0;
+                    int parseOffset = 0;
                     for (; spanTick < timeout; spanTick = System.Environment.TickCount - sendTick)
                     {
                         int n = session.Receive(shield, recvBuf, recvOffset, recvBuf.Length - recvOffset, timeout - spanTick);
@@ -476,8 +481,11 @@ namespace Beldebex.Communication.Protocol.Modbus
 
                         ModbusResponse r;
 
-                        if (n > 0 && ModbusProtocol.ExtractResponse(recvBuf, 0, recvOffset, out r))
+                        // Each parse starts past the frames already taken, so a rejected reply is
+                        // not found again.
+                        while (n > 0 && ModbusProtocol.ExtractResponse(recvBuf, parseOffset, recvOffset, out r))
                         {
+                            parseOffset += r.Frame.Length;
                             if (r.Addr != addr)
                             {
                                 // In the blocking path, mismatches are skipped silently and

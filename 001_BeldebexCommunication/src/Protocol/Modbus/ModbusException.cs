@@ -32,7 +32,7 @@ namespace Beldebex.Communication.Protocol.Modbus
         /// <summary>
         /// 从设备正处于执行命令的过程中。
         /// </summary>
-        SlaveDeviceBusy = 7,
+        SlaveDeviceBusy = 6,
         /// <summary>
         /// 存储奇偶性错误。
         /// </summary>

@@ -86,14 +86,6 @@ namespace Beldebex.Communication.Protocol.Modbus
         /// </summary>
         public static bool ExtractResponse(byte[] buffer, int start, int length, out ModbusResponse r)
         {
-            // Parse reads the two bytes after a candidate start before testing the length, so near
-            // the end of the array it scans a copy with room for them.
-            if (length + 2 > buffer.Length)
-            {
-                var copy = new byte[length + 2];
-                Array.Copy(buffer, copy, length);
-                buffer = copy;
-            }
             r = ModbusResponse.Parse(buffer, start, length);
             return r != null;
         }

@@ -19,11 +19,11 @@ namespace Beldebex.Communication.Protocol.SecurePro
         /// <summary>
         /// 控制标志。
         /// </summary>
-        public SecureProFlag Flag { get { return (SecureProFlag)Frame[1]; } private set { Frame[1] = (byte)value; } }
+        public SecureProFlag Flag { get { return (SecureProFlag)Frame[2]; } private set { Frame[2] = (byte)value; } }
         /// <summary>
         /// 帧流水号。
         /// </summary>
-        public byte SequenceNumber { get { return Frame[2]; } private set { Frame[2] = value; } }
+        public byte SequenceNumber { get { return Frame[1]; } private set { Frame[1] = value; } }
         /// <summary>
         /// 操作功能码。
         /// </summary>
@@ -74,7 +74,7 @@ namespace Beldebex.Communication.Protocol.SecurePro
             // length is an exclusive end index into buffer, not a count from startIndex.
             for (int i = startIndex; i < length; i++)
             {
-                // 地址 标志 序列号 功能 长度H 长度L 数据 CRC H CRC L
+                // 地址 序列号 标志 功能 长度H 长度L 数据 CRC H CRC L
                 if (buffer[i] == address)
                 {
                     // 帧头未接收完整

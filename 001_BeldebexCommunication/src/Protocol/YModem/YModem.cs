@@ -24,6 +24,7 @@ namespace Beldebex.Communication.Protocol.YModem
         private List<byte> _Frame;
         private int _ResendCount;
         private FileStream _FileStream;
+        private readonly YModemMode _StartMode;
 
         /// <summary>
         /// YModem传输模式。
@@ -66,7 +67,7 @@ namespace Beldebex.Communication.Protocol.YModem
         /// <param name="filePath">发送的目的位置。</param>
         public YModem(YModemMode mode = YModemMode.XModemCrc, string filePath = null)
         {
-            Mode = mode;
+            Mode = _StartMode = mode;
             FilePath = filePath;
         }
 
@@ -75,9 +76,10 @@ namespace Beldebex.Communication.Protocol.YModem
         /// </summary>
         public void Reset()
         {
-            // Mode always returns to XModemCrc here, whatever the constructor was given.
+            // Mode returns to the one the constructor was given, and an open file is closed.
             // ProgressValue, FilePath and IsStarted are left as they are.
-            Mode = YModemMode.XModemCrc;
+            Mode = _StartMode;
+            _FileStream?.Dispose();
             State = YModemState.WaitStart;
             _SequenceNumber = 0;
             _Frame = null;
@@ -137,7 +139,9 @@ namespace Beldebex.Communication.Protocol.YModem
                     return _Frame;
                 }
                 // 继续
-                else if (cmd == CmdACK)
+                // A 'C' in Eot2 is taken with the ACK of the second EOT, also when it comes in a
+                // read of its own.
+                else if (cmd == CmdACK || cmd == CmdC && State == YModemState.Eot2)
                 {
                     _ResendCount = 0;
 
@@ -182,7 +186,7 @@ namespace Beldebex.Communication.Protocol.YModem
                     else if(State == YModemState.Eot2)
                     {
                         // 确认下一字节'C'
-                        if (i + 1 < length && data.ElementAt(i + 1) == CmdC)
+                        if (cmd == CmdC || i + 1 < length && data.ElementAt(i + 1) == CmdC)
                         {
                             State = YModemState.End;
                             // The closing block is numbered 0 again.
