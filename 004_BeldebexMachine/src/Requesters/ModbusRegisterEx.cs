@@ -152,9 +152,9 @@ namespace Beldebex.Machine.Requesters
             // Address must box exactly an int. Any other boxed type throws InvalidCastException on
             // unboxing.
             byte addr = (byte)(int)address;
-            // The offset is combined by bitwise OR, not by addition. Register 0x0010 with offset
-            // 0x0100 gives 0x0110, but 0x0003 with 0x0001 stays 0x0003.
-            ushort reg = (ushort)(offset | Register);
+            // The offset is added to the register: 0x0010 with offset 0x0100 gives 0x0110, and
+            // 0x0003 with 0x0001 gives 0x0004.
+            ushort reg = (ushort)(offset + Register);
             switch (ReadCode)
             {
                 // This branch also handles a null ReadCode, so a request is still sent with
@@ -207,7 +207,7 @@ namespace Beldebex.Machine.Requesters
         {
             ModbusResponse response = null;
             byte addr = (byte)(int)address;
-            ushort reg = (ushort)(offset | Register);
+            ushort reg = (ushort)(offset + Register);
             ModbusCode? writeCode = WriteCode;
 
             if (!writeCode.HasValue)

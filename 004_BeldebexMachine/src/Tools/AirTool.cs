@@ -183,8 +183,8 @@ namespace Beldebex.Machine.Tools
         {
             // These two settings leave GetSettings, so the zero-fill in InitializeSettings skips
             // them.
-            GetSettings.Remove(WorkProfileId);
-            GetSettings.Remove(ProfileParam);
+            GetSettings?.Remove(WorkProfileId);
+            GetSettings?.Remove(ProfileParam);
 
             // The order temperature, air level, time must match the register order in the combined
             // block. Element i is decoded from bytes 2i and 2i+1.
@@ -323,8 +323,8 @@ namespace Beldebex.Machine.Tools
         private void OnRequseterChanged()
         {
             // This returns while the preset rows are unset, during construction before the body
-            // fills them.
-            if (Quicks[0] == null) return;
+            // fills them, and while the device has no requester.
+            if (Quicks[0] == null || OnwerDevice.Requester == null) return;
 
             if (OnwerDevice.Requester.Version == "0.4")
             {

@@ -101,7 +101,7 @@ public abstract class ToolBase : ObservableObject, ITool, IRead, IProfile
 
     private void UpdateRegisterOffset()
     {
-        if (OnwerDevice.Tools.Count == 0)
+        if (OnwerDevice.Tools.Count == 0 || OnwerDevice.Requester == null)
         {
             RegisterOffset = 0;
             return;

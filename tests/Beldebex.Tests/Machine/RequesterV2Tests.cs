@@ -50,6 +50,11 @@ namespace Beldebex.Tests.Machine
             Assert.Equal(new[] { typeof(DummyTool), typeof(AirTool), typeof(SolderTool), typeof(IonizerTool), typeof(PreheaterTool), typeof(SolderingMachineTool) },
                 device.Tools.Select(t => t.GetType()));
             Assert.Equal(new ushort[] { 0, 0, 0x0500, 0x0D00, 0x1200, 0x1200 }, device.Tools.Select(t => t.RegisterOffset));
+
+            // A device with no requester yet builds its tools too.
+            var bare = new Device(_Station.Session, null, 1);
+            bare.UpdateTools(new byte[] { 2, 1 });
+            Assert.Equal(new[] { typeof(DummyTool), typeof(SolderTool), typeof(AirTool) }, bare.Tools.Select(t => t.GetType()));
         }
 
         [Fact]
@@ -178,6 +183,16 @@ namespace Beldebex.Tests.Machine
             var ionizer = (IonizerTool)device.Tools[1];
             await ionizer.TotalWorkTime.ReadAsync();
             Assert.Equal("65538Min", ionizer.TotalWorkTime.Text);
+        }
+
+        [Fact]
+        public async Task M10_A_register_offset_is_added_to_the_register()
+        {
+            var register = new ModbusRegisterEx("Set temp", 0x0021);
+            Assert.NotNull((await register.WriteAsync(_Station.Session, 1, 390, (ushort)1)).WriteResp);
+            Assert.Equal(390, await _Station.Holding(0x0022));
+            Assert.Equal(390, (await register.ReadAsync(_Station.Session, 1, (ushort)1)).ReadResp.U16Data);
+            await register.WriteAsync(_Station.Session, 1, 380, (ushort)1);
         }
 
         [Fact]
