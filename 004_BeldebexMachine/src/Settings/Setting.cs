@@ -310,7 +310,7 @@ namespace Beldebex.Machine.Settings
         protected virtual bool CompareValue(object value)
         {
             // Only int values are compared. Subclasses holding other types override this.
-            if (Value == null || value == null || !(value is int))
+            if (!(Value is int) || !(value is int))
                 return false;
             else
                 return (int)Value == (int)value;

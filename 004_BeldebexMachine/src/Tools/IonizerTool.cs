@@ -138,7 +138,7 @@ namespace Beldebex.Machine.Tools
             var result = new List<object>();
             var index = 0;
             var ioRes = await this.IonBalance.ReadAsync();
-            if (ioRes.ReadResp != null)
+            if (ioRes?.ReadResp != null)
             {
                 result.Add(this.IonBalance.Value);
                 index++;
@@ -149,7 +149,7 @@ namespace Beldebex.Machine.Tools
             }
 
             var erRes = await this.Error.ReadAsync();
-            if (erRes.ReadResp != null)
+            if (erRes?.ReadResp != null)
             {
                 result.Add(Error.ToString());
                 index++;

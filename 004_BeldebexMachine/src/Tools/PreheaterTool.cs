@@ -211,7 +211,7 @@ namespace Beldebex.Machine.Tools
             null)
         {
             var tempRes = await this.Temp.ReadAsync();
-            if (tempRes.ReadResp != null)
+            if (tempRes?.ReadResp != null)
             {
                 return new Tuple<bool, object[]>(true, new object[]
                 {

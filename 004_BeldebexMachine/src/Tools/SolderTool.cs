@@ -155,7 +155,7 @@ public class SolderTool : ToolBase
     public override async Task<Tuple<bool, object[]>> ReadMainSettingAsync(System.Threading.CancellationToken? cancellationToken = null)
     {
         var resp = await Temp.ReadAsync();
-        if (resp.ReadResp != null)
+        if (resp?.ReadResp != null)
             return new Tuple<bool, object[]>(true, [Temp.Value]);
         return new Tuple<bool, object[]>(false, new object[1]);
     }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using Beldebex.Communication.Protocol.Modbus;
@@ -48,6 +49,15 @@ namespace Beldebex.Tests.Machine
             var device = _Station.Device(new RequesterV0_3(), 1);
             device.UpdateTools(new byte[] { 1, 1 });
             Assert.Equal(new Dictionary<int, int> { [0] = 377, [1] = 60, [2] = 377, [3] = 60 }, await device.ReadRealtimeProfileNodesAsync());
+        }
+
+        [Fact]
+        public async Task Main_row_holds_nulls_for_tools_this_generation_does_not_read()
+        {
+            var device = _Station.Device(new RequesterV0_3(), 1);
+            device.UpdateTools(new byte[] { 1, 2, 8, 7 });
+            var row = await device.ReadMainSettingAsync();
+            Assert.Equal(new object[] { 377, null, null, null, null }, row.Item2.Skip(2));
         }
     }
 }

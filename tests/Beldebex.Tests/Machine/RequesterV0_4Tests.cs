@@ -1,7 +1,9 @@
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
+using Beldebex.Machine.Devices;
 using Beldebex.Machine.Requesters;
+using Beldebex.Machine.Settings;
 using Beldebex.Machine.Tools;
 using Xunit;
 
@@ -40,6 +42,12 @@ namespace Beldebex.Tests.Machine
             Assert.Equal(50, air.QuickAirLevel1.Value);
             Assert.Equal(50, await _Station.Holding(39));
             await air.QuickTemp1.WriteAsync(300, 350, 400);
+
+            // With the default handlers a block write keeps the array, and a later read replaces it.
+            var preset = new Setting(air, DeviceLangs.QuickTemp1) { Request = requester.Quick1Req };
+            await preset.WriteAsync(300, 350, 400);
+            await preset.ReadAsync();
+            Assert.Equal(300, preset.Value);
 
             // Saving writes 1, then 2.
             Assert.NotNull((await requester.SaveParameterAsync(device)).WriteResp);
