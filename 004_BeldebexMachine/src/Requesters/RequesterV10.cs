@@ -131,11 +131,11 @@ namespace Beldebex.Machine.Requesters
         public ModbusRegisterEx ProfileRunDataReq = new ModbusRegisterEx("曲线运行数据", 0xFA, ModbusCode.ReadHoldRegs03, null, 3);
         public ModbusRegisterEx WorkProfileIdReq = new ModbusRegisterEx("工作曲线号", 0xFB, ModbusCode.ReadHoldRegs03, ModbusCode.WriteSingleReg06, 1);
         /// <summary>
-        /// Count is 28 registers, written with function 0x10 because a single-register write (0x06)
-        /// cannot carry more than one register. ProfileParameterRegister below lists 14 for the
-        /// same address.
+        /// Count is 14 registers, as ProfileParameterRegister below lists for the same address,
+        /// written with function 0x10 because a single-register write (0x06) cannot carry more
+        /// than one register.
         /// </summary>
-        public ModbusRegisterEx ProfileParamReq = new ModbusRegisterEx("曲线参数", 0xFC, ModbusCode.ReadHoldRegs03, ModbusCode.WriteMultipleRegs10, 28);
+        public ModbusRegisterEx ProfileParamReq = new ModbusRegisterEx("曲线参数", 0xFC, ModbusCode.ReadHoldRegs03, ModbusCode.WriteMultipleRegs10, 14);
 
         /// <summary>
         /// Second map of the same address space, described by access mode instead of function

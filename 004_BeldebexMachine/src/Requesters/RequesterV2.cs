@@ -390,7 +390,7 @@ namespace Beldebex.Machine.Requesters
         /// <summary>
         /// 曲线参数
         /// </summary>
-        public ModbusRegisterEx ProfileParamReq = new ModbusRegisterEx("曲线参数", 0x00FC, ModbusCode.ReadHoldRegs03, ModbusCode.WriteMultipleRegs10, 28);
+        public ModbusRegisterEx ProfileParamReq = new ModbusRegisterEx("曲线参数", 0x00FC, ModbusCode.ReadHoldRegs03, ModbusCode.WriteMultipleRegs10, 14);
 
         #endregion
 
@@ -902,7 +902,7 @@ namespace Beldebex.Machine.Requesters
                 item.CompensateTemp.Request = UserCompensateTempReq;
                 item.ParameterLock.Request = ParamLockReq;
                 // Profile selection and profile parameters are bound only for the hot-air tool.
-                // ProfileParamReq covers 28 registers and is written with function 16, not 06.
+                // ProfileParamReq covers 14 registers and is written with function 16, not 06.
                 item.WorkProfileId.Request = WorkProfileIdReq;
                 item.ProfileParam.Request = ProfileParamReq;
                 item.Error.Request = ErrorInfoReq;

@@ -44,6 +44,12 @@ namespace Beldebex.Tests.Machine
             Assert.Equal(0, await _Station.Holding(0x10));
             Assert.NotNull(requester.Switch(device, true).WriteResp);
             Assert.Equal(1, await _Station.Holding(0x10));
+
+            // A hot-air gun's profile parameters are one block of 14 registers.
+            device.UpdateTools(new byte[] { 1 });
+            var profile = ((AirTool)device.Tools[1]).ProfileParam;
+            await profile.ReadAsync();
+            Assert.Equal(28, ((byte[])profile.Value).Length);
         }
 
         [Fact]
