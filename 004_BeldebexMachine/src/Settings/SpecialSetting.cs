@@ -22,9 +22,9 @@ namespace Beldebex.Machine.Settings
         }
         protected override bool CompareValue(object value)
         {
-            // This is a reference comparison, so a newly decoded string with equal text still
-            // counts as a change.
-            return Value == value;
+            // Equal text counts as unchanged, so a newly decoded string with the same text is no
+            // change.
+            return Equals(Value, value);
         }
         public override string ToString()
         {
@@ -53,7 +53,7 @@ namespace Beldebex.Machine.Settings
                 if (bytes[i] == 0) break;
                 // Each byte maps to the character with the same code, with no multibyte decoding.
                 // For example, {0x41,0x0A,0x42,0,0x43} gives "AB".
-                if (bytes[i] >= 32 && bytes[i] <= 128)
+                if (bytes[i] >= 32 && bytes[i] < 127)
                     sb.Append((char)bytes[i]);
             }
             return sb.ToString();
@@ -128,12 +128,12 @@ namespace Beldebex.Machine.Settings
 
         protected override bool CompareValue(object value)
         {
-            // Only uint values compare. The int stored by the read handler always counts as a
-            // change.
-            if (Value == null || value == null || !(value is uint))
+            // Equal values of the same type, such as the int stored by the read handler, count as
+            // unchanged. A uint against a stored int counts as a change.
+            if (Value == null || value == null)
                 return false;
             else
-                return (uint)Value == (uint)value;
+                return Value.Equals(value);
         }
 
         /// <summary>
