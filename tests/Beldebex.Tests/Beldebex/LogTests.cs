@@ -69,18 +69,12 @@ namespace Beldebex.Tests.Beldebex
         public void Log_keeps_writing_after_a_first_log_line_with_a_brace()
         {
             // A domain of its own gives a fresh static log, whose task reads FirstLogs when it starts.
+            // The domain is not unloaded: Mono can hang aborting the log's endless task.
             var domain = AppDomain.CreateDomain("log", null, AppDomain.CurrentDomain.SetupInformation);
-            try
-            {
-                domain.DoCallBack(LogWithBraceInFirstLogs);
-                string heard = (string)domain.GetData("heard");
-                Assert.Contains("# first {x}", heard);
-                Assert.Contains("# after", heard);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            domain.DoCallBack(LogWithBraceInFirstLogs);
+            string heard = (string)domain.GetData("heard");
+            Assert.Contains("# first {x}", heard);
+            Assert.Contains("# after", heard);
         }
 
         private static void LogWithBraceInFirstLogs()
