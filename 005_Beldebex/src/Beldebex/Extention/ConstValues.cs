@@ -122,10 +122,7 @@ namespace Beldebex.Extention
                 return i + 50;
             }));
             // -90 to 90, as the tuple list below.
-            CompensateTemperatures.AddRange(Enumerable.ToList(Enumerable.Range(-90, 181)).Select(delegate (int i)
-            {
-                return i;
-            }));
+            CompensateTemperatures.AddRange(Enumerable.Range(-90, 181));
             CompensateTemperatures1.AddRange(Enumerable.ToList(Enumerable.Range(-90, 181)).Select(delegate (int i)
             {
                 return new Tuple<object, string>(i, i.ToString());
