@@ -259,7 +259,7 @@ namespace Beldebex.Communication.Protocol.Modbus
         {
             // The receive buffer is allocated once per call and reused by every send attempt.
             const Int32 LEN = 384;
-            const Int32 shield = 0x00;
+            const Int32 sessionId = 0x00;
 
             //地址
             byte addr = data[0];
@@ -273,7 +273,7 @@ namespace Beldebex.Communication.Protocol.Modbus
             //接收缓存区
             Byte[] recvBuf = new Byte[LEN];
             //地址不匹配的应答帧
-            Byte[] sendErrBuf = null;
+            Byte[] wrongAddressFrame = null;
 
             // The caller's resendCount counts only the repeats, so one is added for the first
             // send: the default 2 gives 3 sends in total, and up to about 3 × 300 ms of waiting.
@@ -299,13 +299,13 @@ namespace Beldebex.Communication.Protocol.Modbus
                 // frames can interleave on the session. The finally block releases it on every
                 // exit path.
                 await session.LockAsync();
-                await session.ReceiveAsync(shield, recvBuf, 0, recvBuf.Length, cancellationToken, 10);
+                await session.ReceiveAsync(sessionId, recvBuf, 0, recvBuf.Length, cancellationToken, 10);
 
                 // Each pass resends the same frame and restarts the timer with a fresh receive
                 // offset.
                 for (int dealsendCount = 0; dealsendCount < resendCount; dealsendCount++)
                 {
-                    await session.SendAsync(shield, data, 0, data.Length, cancellationToken);
+                    await session.SendAsync(sessionId, data, 0, data.Length, cancellationToken);
 
                     // The elapsed time is taken by int subtraction, so under default unchecked
                     // arithmetic it stays correct when TickCount wraps to negative.
@@ -317,7 +317,7 @@ namespace Beldebex.Communication.Protocol.Modbus
                     {
                         // Each read waits only for what is left of this attempt's window. For
                         // example, 120 ms after sending with timeout 300, it waits at most 180 ms.
-                        int n = await session.ReceiveAsync(shield, recvBuf, recvOffset, recvBuf.Length - recvOffset, cancellationToken, timeout - spanTick);
+                        int n = await session.ReceiveAsync(sessionId, recvBuf, recvOffset, recvBuf.Length - recvOffset, cancellationToken, timeout - spanTick);
 
                         // Bytes accumulate from offset 0 on each read, so a reply split across
                         // several reads is parsed as a whole once enough has arrived. The offset
@@ -337,7 +337,7 @@ namespace Beldebex.Communication.Protocol.Modbus
                                 // The last frame with a wrong address is kept and handed back in
                                 // the timeout response, so the caller can see which device
                                 // answered.
-                                sendErrBuf = r.Frame;
+                                wrongAddressFrame = r.Frame;
 
                                 string txt = GetStringValue("ResponseAddressDoesNotMatch") ?? "应答地址不匹配，发送 {0} 应答 {1}";
                                 ErrorHappened?.Invoke(null, new ModbusErrorHappenedArgs(string.Format(txt, addr, r.Addr)));
@@ -409,7 +409,7 @@ namespace Beldebex.Communication.Protocol.Modbus
                 // reg:0010".
                 ErrorHappened?.Invoke(null, new ModbusErrorHappenedArgs(string.Format("{0}, {1} code:{2:X02} reg:{3:X04}.", session.Name, string.Format(txt, addr), code, reg)));
                 txt = GetStringValue("ResponseTimeOut") ?? "应答超时。";
-                return new ModbusResponse(addr, code, ModbusException.Timeout, txt, sendErrBuf);
+                return new ModbusResponse(addr, code, ModbusException.Timeout, txt, wrongAddressFrame);
             }
         }
 
@@ -424,7 +424,7 @@ namespace Beldebex.Communication.Protocol.Modbus
         public static ModbusResponse Send(ISession session, byte[] data, Int32 timeout = 300, Int32 resendCount = 2)
         {
             const Int32 LEN = 384;
-            const Int32 shield = 0x00;
+            const Int32 sessionId = 0x00;
 
             //地址
             byte addr = data[0];
@@ -461,11 +461,11 @@ namespace Beldebex.Communication.Protocol.Modbus
                 // frames can interleave on the session. The finally block releases it on every
                 // exit path.
                 session.Lock();
-                session.Receive(shield, recvBuf, 0, recvBuf.Length, 10);
+                session.Receive(sessionId, recvBuf, 0, recvBuf.Length, 10);
 
                 for (int i = 0; i < resendCount; i++)
                 {
-                    session.Send(shield, data, 0, data.Length, null);
+                    session.Send(sessionId, data, 0, data.Length, null);
 
                     int sendTick = System.Environment.TickCount;
                     int spanTick = 0;
@@ -473,7 +473,7 @@ namespace Beldebex.Communication.Protocol.Modbus
                     int parseOffset = 0;
                     for (; spanTick < timeout; spanTick = System.Environment.TickCount - sendTick)
                     {
-                        int n = session.Receive(shield, recvBuf, recvOffset, recvBuf.Length - recvOffset, timeout - spanTick);
+                        int n = session.Receive(sessionId, recvBuf, recvOffset, recvBuf.Length - recvOffset, timeout - spanTick);
 
                         // Bytes accumulate from offset 0 on each read, so a reply split across
                         // several reads is parsed as a whole once enough has arrived.
