@@ -374,7 +374,7 @@ namespace Beldebex.Communication.Protocol.Modbus
                                 // Only the multiple-write codes echo a quantity. For 0x05 and
                                 // 0x06, bytes 4–5 of the request hold the written value, not a
                                 // count, so comparing them here would reject valid replies.
-                                if (r.Code == 0x0F || r.Code == 0x10)
+                                if (r.Code == (byte)ModbusCode.WriteMultipleCoils || r.Code == (byte)ModbusCode.WriteMultipleRegs10)
                                 {
                                     if (r.WriteResp.Count != cnt)
                                     {
@@ -512,7 +512,7 @@ namespace Beldebex.Communication.Protocol.Modbus
                                 }
                                 // Only 0x0F and 0x10 echo a quantity. For single writes, cnt holds
                                 // the written value and is not compared.
-                                if (r.Code == 0x0F || r.Code == 0x10)
+                                if (r.Code == (byte)ModbusCode.WriteMultipleCoils || r.Code == (byte)ModbusCode.WriteMultipleRegs10)
                                 {
                                     if (r.WriteResp.Count != cnt)
                                     {
