@@ -184,12 +184,12 @@ namespace Beldebex.Communication.Protocol.Modbus
             if (count <= (length - 5 - startIndex))
             {
                 endIndex = count + 3 + startIndex;
-                UInt16 crc1 = ModbusProtocol.crc16(buffer, startIndex, count + 3);
+                UInt16 calcCrc = ModbusProtocol.crc16(buffer, startIndex, count + 3);
                 // The CRC is compared high byte first, so crc16 must return its value in the same
                 // byte order.
-                UInt16 crc2 = (UInt16)(buffer[endIndex] << 8 | buffer[endIndex + 1]);
+                UInt16 recvCrc = (UInt16)(buffer[endIndex] << 8 | buffer[endIndex + 1]);
 
-                if (crc1 == crc2)
+                if (calcCrc == recvCrc)
                 {
                     endIndex = endIndex + 2;
                     return true;
@@ -208,10 +208,10 @@ namespace Beldebex.Communication.Protocol.Modbus
             if (length - startIndex >= 8)
             {
                 endIndex = startIndex + 6;
-                UInt16 crc1 = ModbusProtocol.CalcCrc(buffer, startIndex, 6);
-                UInt16 crc2 = (UInt16)(buffer[endIndex] << 8 | buffer[endIndex + 1]);
+                UInt16 calcCrc = ModbusProtocol.CalcCrc(buffer, startIndex, 6);
+                UInt16 recvCrc = (UInt16)(buffer[endIndex] << 8 | buffer[endIndex + 1]);
 
-                if (crc1 == crc2)
+                if (calcCrc == recvCrc)
                 {
                     endIndex = endIndex + 2;
                     return true;
@@ -230,10 +230,10 @@ namespace Beldebex.Communication.Protocol.Modbus
             endIndex = 0;
             if (length - startIndex >= 5)
             {
-                UInt16 crc1 = ModbusProtocol.CalcCrc(buffer, startIndex, 3);
-                UInt16 crc2 = (UInt16)(buffer[startIndex + 3] << 8 | buffer[startIndex + 3 + 1]);
+                UInt16 calcCrc = ModbusProtocol.CalcCrc(buffer, startIndex, 3);
+                UInt16 recvCrc = (UInt16)(buffer[startIndex + 3] << 8 | buffer[startIndex + 3 + 1]);
 
-                if (crc1 == crc2)
+                if (calcCrc == recvCrc)
                 {
                     endIndex = startIndex + 5;
                     return true;
