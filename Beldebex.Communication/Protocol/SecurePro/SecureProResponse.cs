@@ -54,9 +54,9 @@ namespace Beldebex.Communication.Protocol.SecurePro
         /// </summary>
         private SecureProResponse(byte[] buffer, int startIndex, int frameLength)
         {
-            var temp = new byte[frameLength];
-            Array.Copy(buffer, startIndex, temp, 0, temp.Length);
-            Frame = temp;
+            var frame = new byte[frameLength];
+            Array.Copy(buffer, startIndex, frame, 0, frame.Length);
+            Frame = frame;
         }
 
         /// <summary>
