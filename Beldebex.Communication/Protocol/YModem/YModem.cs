@@ -286,9 +286,9 @@ namespace Beldebex.Communication.Protocol.YModem
                 _Frame.Add(CalcCheckSum(_Frame, 3, _Frame.Count - 3));
             else
             {
-                var c = CaclCrc16(_Frame, 3, _Frame.Count - 3);
-                _Frame.Add((byte)(c >> 8));
-                _Frame.Add((byte)(c));
+                var crc = CaclCrc16(_Frame, 3, _Frame.Count - 3);
+                _Frame.Add((byte)(crc >> 8));
+                _Frame.Add((byte)(crc));
             }
         }
 
