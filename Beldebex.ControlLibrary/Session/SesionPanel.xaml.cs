@@ -326,73 +326,73 @@ namespace Beldebex.ControlLibrary.Session
 					}
 					else
 					{
-						string text = "";
+						string extraText = "";
 						if (this._ExtraDataConfig.Type == this._ExtraDataConfig.Types.Length - 3)
 						{
 							Md5Parameter md5Parameter = this._ExtraDataConfig.Parameters[1] as Md5Parameter;
 							MD5CryptoServiceProvider md5CryptoServiceProvider = new MD5CryptoServiceProvider();
-							text = BitConverter.ToString(md5CryptoServiceProvider.ComputeHash(Encoding.Default.GetBytes(this.SendText))).Replace("-", "");
+							extraText = BitConverter.ToString(md5CryptoServiceProvider.ComputeHash(Encoding.Default.GetBytes(this.SendText))).Replace("-", "");
 							bool isMostSignificantByte = md5Parameter.IsMostSignificantByte;
 						}
 						else if (this._ExtraDataConfig.Type == this._ExtraDataConfig.Types.Length - 2)
 						{
-							text = (this._ExtraDataConfig.Parameters[2] as InputParameter).Text;
+							extraText = (this._ExtraDataConfig.Parameters[2] as InputParameter).Text;
 						}
 						else if (this._ExtraDataConfig.Type == this._ExtraDataConfig.Types.Length - 1)
 						{
-							text = (this._ExtraDataConfig.Parameters[3] as InputParameter).Text;
+							extraText = (this._ExtraDataConfig.Parameters[3] as InputParameter).Text;
 						}
 						else
 						{
-							text = BitConverter.ToString((this._ExtraDataConfig.Parameters[0] as CrcParameter).CRC.ComputeHash(Encoding.Default.GetBytes(this.SendText))).Replace("-", "");
+							extraText = BitConverter.ToString((this._ExtraDataConfig.Parameters[0] as CrcParameter).CRC.ComputeHash(Encoding.Default.GetBytes(this.SendText))).Replace("-", "");
 						}
-						this.Send(this.SendText + text);
+						this.Send(this.SendText + extraText);
 					}
 				}
 				else
 				{
-					byte[] array;
-					if (this.SendText.TryToBytes(out array))
+					byte[] sendBytes;
+					if (this.SendText.TryToBytes(out sendBytes))
 					{
 						if (!this.IsEnableExtralData)
 						{
-							this.Send(array);
+							this.Send(sendBytes);
 						}
 						else
 						{
-							byte[] array2 = new byte[0];
-							bool flag = false;
+							byte[] extraData = new byte[0];
+							bool isMostSignificantByte = false;
 							if (this._ExtraDataConfig.Type == this._ExtraDataConfig.Types.Length - 3)
 							{
-								Md5Parameter md5Parameter2 = this._ExtraDataConfig.Parameters[1] as Md5Parameter;
-								MD5CryptoServiceProvider md5CryptoServiceProvider2 = new MD5CryptoServiceProvider();
-								array2 = md5CryptoServiceProvider2.ComputeHash(array);
-								flag = md5Parameter2.IsMostSignificantByte;
+								Md5Parameter md5Parameter = this._ExtraDataConfig.Parameters[1] as Md5Parameter;
+								MD5CryptoServiceProvider md5CryptoServiceProvider = new MD5CryptoServiceProvider();
+								extraData = md5CryptoServiceProvider.ComputeHash(sendBytes);
+								isMostSignificantByte = md5Parameter.IsMostSignificantByte;
 							}
 							else if (this._ExtraDataConfig.Type == this._ExtraDataConfig.Types.Length - 2)
 							{
-								byte[] array3;
-								if ((this._ExtraDataConfig.Parameters[2] as InputParameter).Text.TryToBytes(out array3))
+								byte[] inputBytes;
+								if ((this._ExtraDataConfig.Parameters[2] as InputParameter).Text.TryToBytes(out inputBytes))
 								{
-									array2 = array3;
+									extraData = inputBytes;
 								}
 							}
 							else if (this._ExtraDataConfig.Type == this._ExtraDataConfig.Types.Length - 1)
 							{
 								InputParameter inputParameter = this._ExtraDataConfig.Parameters[3] as InputParameter;
-								array2 = Encoding.Default.GetBytes(inputParameter.Text);
+								extraData = Encoding.Default.GetBytes(inputParameter.Text);
 							}
 							else
 							{
 								CrcParameter crcParameter = this._ExtraDataConfig.Parameters[0] as CrcParameter;
-								array2 = crcParameter.CRC.ComputeHash(array);
-								flag = crcParameter.IsMostSignificantByte;
+								extraData = crcParameter.CRC.ComputeHash(sendBytes);
+								isMostSignificantByte = crcParameter.IsMostSignificantByte;
 							}
-							if (flag)
+							if (isMostSignificantByte)
 							{
-								array2 = array2.Reverse<byte>().ToArray<byte>();
+								extraData = extraData.Reverse<byte>().ToArray<byte>();
 							}
-							this.Send(array.Concat(array2).ToArray<byte>());
+							this.Send(sendBytes.Concat(extraData).ToArray<byte>());
 						}
 					}
 					else
