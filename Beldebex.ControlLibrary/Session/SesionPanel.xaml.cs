@@ -166,10 +166,10 @@ namespace Beldebex.ControlLibrary.Session
 			LogTextBox.Dispatcher.Invoke(new Action(delegate
 			{
 				LogTextBox.AppendText(text);
-				int num = this.LogText.Length - 3145728;
-				if (num > 0)
+				int excessLength = this.LogText.Length - 3145728;
+				if (excessLength > 0)
 				{
-					this.LogText = this.LogText.Remove(0, num);
+					this.LogText = this.LogText.Remove(0, excessLength);
 				}
 				if (this.IsAutoScrollCheckBox.IsChecked.GetValueOrDefault())
 				{
@@ -606,12 +606,12 @@ namespace Beldebex.ControlLibrary.Session
 			}
 			else
 			{
-				ILog log2 = this.Log;
-				if (log2 == null)
+				ILog log = this.Log;
+				if (log == null)
 				{
 					return;
 				}
-				log2.Write("{0}[{1}]->{2}", new object[]
+				log.Write("{0}[{1}]->{2}", new object[]
 				{
 					(sender as ISession).Name,
 					e.Text.Length,
