@@ -83,36 +83,36 @@ namespace Beldebex.ControlLibrary.Session
         /// </summary>
         private static void PropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ExtraDataConfigPanel o = d as ExtraDataConfigPanel;
-            o.RaisePropertyChanged(e.Property.Name);
+            ExtraDataConfigPanel panel = d as ExtraDataConfigPanel;
+            panel.RaisePropertyChanged(e.Property.Name);
             if (e.Property == TypeProperty)
             {
                 int index = (int)e.NewValue;
 
-                if (index == o.Types.Length - 3)
+                if (index == panel.Types.Length - 3)
                 {
-                    o.Parameter = new Md5Parameter()
+                    panel.Parameter = new Md5Parameter()
                     {
-                        IsMostSignificantByte = (o.Parameters[1] as Md5Parameter).IsMostSignificantByte
+                        IsMostSignificantByte = (panel.Parameters[1] as Md5Parameter).IsMostSignificantByte
                     };
                 }
-                else if (index == o.Types.Length - 2)
+                else if (index == panel.Types.Length - 2)
                 {
-                    o.Parameter = new InputParameter()
+                    panel.Parameter = new InputParameter()
                     {
-                        Text = (o.Parameters[2] as InputParameter).Text
+                        Text = (panel.Parameters[2] as InputParameter).Text
                     };
                 }
-                else if (index == o.Types.Length - 1)
+                else if (index == panel.Types.Length - 1)
                 {
-                    o.Parameter = new InputParameter()
+                    panel.Parameter = new InputParameter()
                     {
-                        Text = (o.Parameters[3] as InputParameter).Text
+                        Text = (panel.Parameters[3] as InputParameter).Text
                     };
                 }
                 else
                 {
-                    Tuple<string, object> type = o.Types[index];
+                    Tuple<string, object> type = panel.Types[index];
 
                     CRC crc = type.Item2 as CRC;
 
@@ -126,8 +126,8 @@ namespace Beldebex.ControlLibrary.Session
 
                     // A fresh object is built for each selection. Only the byte-order flag is
                     // carried over from Parameters[0].
-                    CrcParameter parameter = o.Parameters[0] as CrcParameter;
-                    o.Parameter = new CrcParameter()
+                    CrcParameter parameter = panel.Parameters[0] as CrcParameter;
+                    panel.Parameter = new CrcParameter()
                     {
                         Name = type.Item1,
                         Bits = crc.Settings.Bits.ToString(),
