@@ -256,7 +256,7 @@ namespace Beldebex.ControlLibrary.Session
 				{
 					propertyChanged(this, new PropertyChangedEventArgs("IsResend"));
 				}
-				Task task = this.ResendAsync();
+				_ = this.ResendAsync();
 			}
 		}
 
@@ -425,7 +425,7 @@ namespace Beldebex.ControlLibrary.Session
 					while (!token.IsCancellationRequested)
 					{
 						this.Send();
-						if (this.SendCount > 0 && (long)(sentCount += 1U) >= this.SendCount)
+						if (this.SendCount > 0 && (sentCount += 1U) >= this.SendCount)
 						{
 							this._ResendCancellationTokenSource.Cancel();
 							break;
