@@ -319,19 +319,19 @@ namespace Beldebex.Machine
             var list = new List<object>();
             list.Add(Address.Value);
             list.Add(DateTime.Now);
-            int num = 0;
+            int successCount = 0;
 
             for (int i = 1; i < Tools.Count; i++)
             {
                 var result = await ((IRead)Tools[i]).ReadMainSettingAsync(cancellationToken);
                 list.AddRange(result.Item2);
                 if (result.Item1)
-                    num++;
+                    successCount++;
             }
 
             // The row counts as valid if at least one tool reports success; otherwise no values
             // are returned.
-            if (num > 0)
+            if (successCount > 0)
                 return new Tuple<bool, object[]>(true, list.ToArray());
             else
                 return new Tuple<bool, object[]>(false, null);

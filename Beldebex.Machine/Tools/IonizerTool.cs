@@ -136,12 +136,12 @@ namespace Beldebex.Machine.Tools
             null)
         {
             var result = new List<object>();
-            var index = 0;
+            var successCount = 0;
             var ioRes = await this.IonBalance.ReadAsync();
             if (ioRes?.ReadResp != null)
             {
                 result.Add(this.IonBalance.Value);
-                index++;
+                successCount++;
             }
             else
             {
@@ -152,7 +152,7 @@ namespace Beldebex.Machine.Tools
             if (erRes?.ReadResp != null)
             {
                 result.Add(Error.ToString());
-                index++;
+                successCount++;
             }
             else
             {
@@ -161,7 +161,7 @@ namespace Beldebex.Machine.Tools
 
             // Example: the balance read succeeds and the error read fails, giving (true, [balance,
             // null]).
-            return new Tuple<bool, object[]>(index > 0, result.ToArray());
+            return new Tuple<bool, object[]>(successCount > 0, result.ToArray());
         }
 
         #endregion
