@@ -214,7 +214,7 @@ namespace Beldebex.Machine.Requesters {
         /// 获取工具类型。
         /// </summary>
         public Request ToolTypesReq = new ModbusRegisterEx("工具类型", 0, ModbusCode.None, null, 1) {
-            ReadDone = (tool, data) => {
+            ReadDone = (tool, response) => {
                 // No bus request is made for R00Fixed. This builds a fixed response from the
                 // device address with function code 0x03 and a constant payload. The device
                 // address must be set, or the casts throw.
@@ -235,15 +235,15 @@ namespace Beldebex.Machine.Requesters {
                     var no = data[0] << 24 | data[1] << 16 | data[2] << 8 | data[3];    //获取数值
                     var chars = no.ToString();  //转换字符串
                     var builder = new StringBuilder();
-                    int index = 0;  //已插入字符计数
+                    int digitCount = 0;  //已插入字符计数
                     // Digits are taken from the right, and a dot goes in front of every pair. 1234
                     // becomes ".12.34". 12345 becomes "1.23.45".
                     for(int i = chars.Length - 1; i >= 0; i--) {
                         builder.Insert(0, chars[i]);    //反向插入字符
 
                         //2个字符分隔一次.
-                        if(++index >= 2) {
-                            index = 0;
+                        if(++digitCount >= 2) {
+                            digitCount = 0;
                             builder.Insert(0, '.');
                         }
                     }
@@ -361,11 +361,11 @@ namespace Beldebex.Machine.Requesters {
         /// <summary>
         /// 同步尝试获取设备的固件版本号。
         /// </summary>
-        /// <param name="tool">会话对象。</param>
+        /// <param name="session">会话对象。</param>
         /// <param name="address">地址。</param>
         /// <param name="version">用于接收固件版本号。</param>
         /// <returns>如果找到，返回true，否则返回false。</returns>
-        public bool TryReadVesion(ISession tool, byte address, out int version) {
+        public bool TryReadVesion(ISession session, byte address, out int version) {
             // This model never reports a firmware version, so the result is always false with
             // version 0.
             version = 0;
