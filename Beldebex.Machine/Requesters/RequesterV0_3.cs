@@ -174,8 +174,8 @@ namespace Beldebex.Machine.Requesters
 				if (_IsKnewModel(resp.ReadResp.U16Data))
 				{
 					// 获取第一个位置的设备型号, 软件版本等信息
-					var callbackStr = new byte[] { 0x01, 0x00, 0x00, 0x00, 0x00, 0x00 };
-					return new ModbusResponse(resp.Addr, resp.Code, (byte)callbackStr.Length, callbackStr);
+					var toolTypes = new byte[] { 0x01, 0x00, 0x00, 0x00, 0x00, 0x00 };
+					return new ModbusResponse(resp.Addr, resp.Code, (byte)toolTypes.Length, toolTypes);
 				}
 				return resp;
 			}
@@ -254,8 +254,8 @@ namespace Beldebex.Machine.Requesters
 		{
 
 			// 银枪一定
-			var resp2 = await HandlerButtonStateReq.ReadAsync(session, (int)address);
-			if (resp2 != null && resp2.ReadResp != null)
+			var handlerResp = await HandlerButtonStateReq.ReadAsync(session, (int)address);
+			if (handlerResp != null && handlerResp.ReadResp != null)
 			{
 				var resp = await ModelReq.ReadAsync(session, (int)address);
 				if (resp != null && resp.ReadResp != null)

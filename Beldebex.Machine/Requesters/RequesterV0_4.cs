@@ -328,17 +328,17 @@ namespace Beldebex.Machine.Requesters
 		/// </summary>
 		private static object GetWriteDataForQuick(ITool tool, object data)
 		{
-			object[] ds;
+			object[] values;
 			byte[] newData;
 
-			ds = data as object[];
+			values = data as object[];
 			newData = new byte[6];
 
 			int i;
 			for (i = 0; i < 3; i++)
 			{
-				newData[i * 2] = (byte)((int)ds[i] >> 8);
-				newData[i * 2 + 1] = (byte)((int)ds[i]);
+				newData[i * 2] = (byte)((int)values[i] >> 8);
+				newData[i * 2 + 1] = (byte)((int)values[i]);
 			}
 
 			return newData;
@@ -979,17 +979,17 @@ namespace Beldebex.Machine.Requesters
 		/// </summary>
 		private static byte[] _QuickToBytes(object value)
 		{
-			object[] ds;
+			object[] values;
 			byte[] newData;
 
-			ds = value as object[];
+			values = value as object[];
 			newData = new byte[6];
 
 			int i;
 			for (i = 0; i < 3; i++)
 			{
-				newData[i * 2] = (byte)((int)ds[i] >> 8);
-				newData[i * 2 + 1] = (byte)((int)ds[i]);
+				newData[i * 2] = (byte)((int)values[i] >> 8);
+				newData[i * 2 + 1] = (byte)((int)values[i]);
 			}
 
 			return newData;
