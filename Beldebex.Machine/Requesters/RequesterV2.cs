@@ -964,11 +964,11 @@ namespace Beldebex.Machine.Requesters
         public bool Find(ISession session, byte address, out byte[] model)
         {
             //建立型号请求字符串
-            var findModel = ModbusClient.ReadHoldRegs03(session, address, 0x0002, 0x0005);
+            var response = ModbusClient.ReadHoldRegs03(session, address, 0x0002, 0x0005);
             // A null response or a missing read payload counts as no device at this address. In
             // that case model is set to null and the method returns false, so callers must check
             // the result before using model.
-            if (findModel == null || findModel.ReadResp == null)
+            if (response == null || response.ReadResp == null)
             {
                 model = null;
                 return false;
@@ -976,7 +976,7 @@ namespace Beldebex.Machine.Requesters
 
             // The raw register bytes are returned undecoded. Five registers give ten bytes, which
             // matches the length of ModelReq.
-            model = findModel.ReadResp.Data;
+            model = response.ReadResp.Data;
 
             return true;
         }
@@ -1039,11 +1039,11 @@ namespace Beldebex.Machine.Requesters
         {
             // The address and count 0x0002/0x0005 must match ModelReq and DeviceModelRegister. A
             // device that does not answer yields null rather than an exception from this method.
-            var findModel = await ModbusClient.ReadHoldRegs03Async(session, address, 0x0002, 0x0005);
+            var response = await ModbusClient.ReadHoldRegs03Async(session, address, 0x0002, 0x0005);
             // Null means no answer or no read payload. A non-null result is the raw model bytes.
-            return findModel == null || findModel.ReadResp == null
+            return response == null || response.ReadResp == null
                     ? null
-                    : findModel.ReadResp.Data;
+                    : response.ReadResp.Data;
         }
 
         public async Task<int?> TryReadVesionAsync(ISession session, byte address)

@@ -431,9 +431,9 @@ namespace Beldebex.Machine.Tools
         /// </summary>
         public override async Task<Tuple<bool, object[]>> ReadMainSettingAsync(CancellationToken? cancellationToken = null)
         {
-            var m_Resp = await Temp.ReadAsync();
+            var response = await Temp.ReadAsync();
 
-            if (m_Resp?.ReadResp == null)
+            if (response?.ReadResp == null)
             {
                 return new Tuple<bool, object[]>(false, new object[1]
                     {
