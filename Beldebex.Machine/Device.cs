@@ -323,7 +323,7 @@ namespace Beldebex.Machine
 
             for (int i = 1; i < Tools.Count; i++)
             {
-                var result = await ((IRead)Tools[i]).ReadMainSettingAsync(cancellationToken);
+                var result = await Tools[i].ReadMainSettingAsync(cancellationToken);
                 list.AddRange(result.Item2);
                 if (result.Item1)
                     successCount++;

@@ -32,7 +32,7 @@ namespace Beldebex.Machine.Requesters {
             // Modbus function 05 writes 0xFF00 for ON and 0x0000 for OFF, so only an exact 1
             // becomes 0xFF00. Any other integer, such as 2 or -1, writes OFF. data must be a boxed
             // int, or the cast throws.
-            return ((int)data == 1 ? (int)0xff00 : 0);
+            return ((int)data == 1 ? 0xff00 : 0);
         }
 
         /// <summary>

@@ -305,7 +305,7 @@ namespace Beldebex.Machine.Requesters
 		public Request ProtocolVersionReq = new ModbusRegisterEx(
 			"协议版本",
 			257,
-			default(ModbusCode),
+			ModbusCode.None,
 			null)
 		{
 			ReadDone = delegate (ITool tool, object response) 
@@ -314,7 +314,7 @@ namespace Beldebex.Machine.Requesters
 				// the single register value 1, stored as 0x00 0x01 high byte first.
 				return new ModbusResponse(
 					(byte)(int)tool.OnwerDevice.Address.Value,
-					(byte)(int)default(ModbusCode),
+					(byte)ModbusCode.None,
 					(byte)2/*len*/,
 					new byte[] { 0x00, 0x01 });
 			}
@@ -801,7 +801,7 @@ namespace Beldebex.Machine.Requesters
 				// the default function code and never touches the session.
 				return new ModbusResponse(
 					(byte)(int)tool.OnwerDevice.Address.Value,
-					(byte)(int)default(ModbusCode),
+					(byte)ModbusCode.None,
 					(byte)2/*len*/,
 					new byte[] { 0x00, 0x01 });
 			},
