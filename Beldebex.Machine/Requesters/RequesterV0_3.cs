@@ -272,16 +272,14 @@ namespace Beldebex.Machine.Requesters
 
 		public async Task<ModbusResponse> ReturnToFactoryAsync(IDevice device)
 		{
-			var ret_resp = await ReturnToFactoryReq.WriteAsync(device.Session, device.Address.Value, 0xff00);
-			return ret_resp;
+			return await ReturnToFactoryReq.WriteAsync(device.Session, device.Address.Value, 0xff00);
 		}
 
 		public async Task<ModbusResponse> SwitchAsync(IDevice device, bool open)
 		{
 			// Both ReturnToFactoryAsync and this method use 0xFF00 for on or trigger, and 0x0000
 			// for off.
-			var sw_resp = await SwitchReq.WriteAsync(device.Session, device.Address.Value, open ? 0xff00 : 0x0000);
-			return sw_resp;
+			return await SwitchReq.WriteAsync(device.Session, device.Address.Value, open ? 0xff00 : 0x0000);
 		}
 
 		public async Task<ModbusResponse> SaveParameterAsync(IDevice device)

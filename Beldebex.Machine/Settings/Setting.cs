@@ -270,8 +270,7 @@ namespace Beldebex.Machine.Settings
         {
             // A setting with no value causes no write and returns null.
             if (setting == null || setting.Value == null) return null;
-            var response = await WriteAsync(setting.Value);
-            return response;
+            return await WriteAsync(setting.Value);
         }
 
         public async Task<ModbusResponse> WriteAsync(params ISetting[] settings)
@@ -285,8 +284,7 @@ namespace Beldebex.Machine.Settings
                 if (settings[i] == null) return null;
                 values[i] = settings[i].Value;
             }
-            var response = await WriteAsync(values);
-            return response;
+            return await WriteAsync(values);
         }
 
         public override string ToString()
