@@ -174,8 +174,8 @@ namespace Beldebex.Machine.Requesters
 				if (_IsKnewModel(resp.ReadResp.U16Data))
 				{
 					// 获取第一个位置的设备型号, 软件版本等信息
-					var callbackStr = new byte[] { 0x01, 0x00, 0x00, 0x00, 0x00, 0x00 };
-					return new ModbusResponse(resp.Addr, resp.Code, (byte)callbackStr.Length, callbackStr);
+					var toolTypes = new byte[] { 0x01, 0x00, 0x00, 0x00, 0x00, 0x00 };
+					return new ModbusResponse(resp.Addr, resp.Code, (byte)toolTypes.Length, toolTypes);
 				}
 				return resp;
 			}
@@ -254,8 +254,8 @@ namespace Beldebex.Machine.Requesters
 		{
 
 			// 银枪一定
-			var resp2 = await HandlerButtonStateReq.ReadAsync(session, (int)address);
-			if (resp2 != null && resp2.ReadResp != null)
+			var handlerResp = await HandlerButtonStateReq.ReadAsync(session, (int)address);
+			if (handlerResp != null && handlerResp.ReadResp != null)
 			{
 				var resp = await ModelReq.ReadAsync(session, (int)address);
 				if (resp != null && resp.ReadResp != null)
@@ -272,16 +272,14 @@ namespace Beldebex.Machine.Requesters
 
 		public async Task<ModbusResponse> ReturnToFactoryAsync(IDevice device)
 		{
-			var ret_resp = await ReturnToFactoryReq.WriteAsync(device.Session, device.Address.Value, 0xff00);
-			return ret_resp;
+			return await ReturnToFactoryReq.WriteAsync(device.Session, device.Address.Value, 0xff00);
 		}
 
 		public async Task<ModbusResponse> SwitchAsync(IDevice device, bool open)
 		{
 			// Both ReturnToFactoryAsync and this method use 0xFF00 for on or trigger, and 0x0000
 			// for off.
-			var sw_resp = await SwitchReq.WriteAsync(device.Session, device.Address.Value, open ? 0xff00 : 0x0000);
-			return sw_resp;
+			return await SwitchReq.WriteAsync(device.Session, device.Address.Value, open ? 0xff00 : 0x0000);
 		}
 
 		public async Task<ModbusResponse> SaveParameterAsync(IDevice device)

@@ -305,7 +305,7 @@ namespace Beldebex.Machine.Requesters
 		public Request ProtocolVersionReq = new ModbusRegisterEx(
 			"协议版本",
 			257,
-			default(ModbusCode),
+			ModbusCode.None,
 			null)
 		{
 			ReadDone = delegate (ITool tool, object response) 
@@ -314,7 +314,7 @@ namespace Beldebex.Machine.Requesters
 				// the single register value 1, stored as 0x00 0x01 high byte first.
 				return new ModbusResponse(
 					(byte)(int)tool.OnwerDevice.Address.Value,
-					(byte)(int)default(ModbusCode),
+					(byte)ModbusCode.None,
 					(byte)2/*len*/,
 					new byte[] { 0x00, 0x01 });
 			}
@@ -328,17 +328,17 @@ namespace Beldebex.Machine.Requesters
 		/// </summary>
 		private static object GetWriteDataForQuick(ITool tool, object data)
 		{
-			object[] ds;
+			object[] values;
 			byte[] newData;
 
-			ds = data as object[];
+			values = data as object[];
 			newData = new byte[6];
 
 			int i;
 			for (i = 0; i < 3; i++)
 			{
-				newData[i * 2] = (byte)((int)ds[i] >> 8);
-				newData[i * 2 + 1] = (byte)((int)ds[i]);
+				newData[i * 2] = (byte)((int)values[i] >> 8);
+				newData[i * 2 + 1] = (byte)((int)values[i]);
 			}
 
 			return newData;
@@ -801,7 +801,7 @@ namespace Beldebex.Machine.Requesters
 				// the default function code and never touches the session.
 				return new ModbusResponse(
 					(byte)(int)tool.OnwerDevice.Address.Value,
-					(byte)(int)default(ModbusCode),
+					(byte)ModbusCode.None,
 					(byte)2/*len*/,
 					new byte[] { 0x00, 0x01 });
 			},
@@ -979,17 +979,17 @@ namespace Beldebex.Machine.Requesters
 		/// </summary>
 		private static byte[] _QuickToBytes(object value)
 		{
-			object[] ds;
+			object[] values;
 			byte[] newData;
 
-			ds = value as object[];
+			values = value as object[];
 			newData = new byte[6];
 
 			int i;
 			for (i = 0; i < 3; i++)
 			{
-				newData[i * 2] = (byte)((int)ds[i] >> 8);
-				newData[i * 2 + 1] = (byte)((int)ds[i]);
+				newData[i * 2] = (byte)((int)values[i] >> 8);
+				newData[i * 2 + 1] = (byte)((int)values[i]);
 			}
 
 			return newData;
