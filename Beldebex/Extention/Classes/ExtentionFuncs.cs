@@ -16,7 +16,7 @@ namespace Beldebex.Extention.Classes
 			// an out-of-range value throws OverflowException.
 			Regex re = new Regex("^-?[0-9]+$");  // 十进制整数
 			Regex re_16 = new Regex(@"^0[xX][0-9a-fA-F]+$");
-			int int32_21;
+			int result;
 
 			// 去除前后空格
 			s = s.Trim();
@@ -24,16 +24,16 @@ namespace Beldebex.Extention.Classes
 			// 转换为Int32
 			if (re.IsMatch(s))
 			{
-				int32_21 = Convert.ToInt32(s, 10);
+				result = Convert.ToInt32(s, 10);
 			}
 			else if (re_16.IsMatch(s))
 			{
 				// Hex above 0x7FFFFFFF wraps to a negative value, e.g. 0xFFFFFFFF gives -1.
-				int32_21 = Convert.ToInt32(s, 16);
+				result = Convert.ToInt32(s, 16);
 			}
 			else
 				throw new System.FormatException();
-			return int32_21;
+			return result;
 		}
 		public static bool toInt32(this string s, out int value)
 		{
@@ -96,23 +96,23 @@ namespace Beldebex.Extention.Classes
 			{
 				return false;
 			}
-			List<byte> l = new List<byte>();
-			bool flag = true;
-			int num = 0;
+			List<byte> byteList = new List<byte>();
+			bool isHighNibble = true;
+			int byteValue = 0;
 			// Separators may appear between or inside a byte's digits, e.g. "A-B" gives 0xAB.
 			foreach (char value in text)
 			{
 				if (('0' <= value) && (value <= '9'))
 				{
-					num |= value - '0';
+					byteValue |= value - '0';
 				}
 				else if (('a' <= value) && (value <= 'f'))
 				{
-					num |= value - 'a' + 10;
+					byteValue |= value - 'a' + 10;
 				}
 				else if (('A' <= value) && (value <= 'F'))
 				{
-					num |= value - 'A' + 10;
+					byteValue |= value - 'A' + 10;
 				}
 				else
 				{
@@ -122,35 +122,35 @@ namespace Beldebex.Extention.Classes
 					}
 					return false;
 				}
-				if (flag)
+				if (isHighNibble)
 				{
-					num <<= 4;
-					flag = false;
+					byteValue <<= 4;
+					isHighNibble = false;
 				}
 				else
 				{
-					l.Add((byte)num);
-					num = 0;
-					flag = true;
+					byteList.Add((byte)byteValue);
+					byteValue = 0;
+					isHighNibble = true;
 				}
 			}
-			if (!flag)
+			if (!isHighNibble)
 			{
 				// An odd trailing digit is kept as a low nibble, e.g. "ABC" gives {0xAB, 0x0C}.
-				l.Add((byte)(num >> 4));
+				byteList.Add((byte)(byteValue >> 4));
 			}
-			bytes = l.ToArray();
+			bytes = byteList.ToArray();
 			return true;
 		}
 		public static byte[] ToByteArray(this IEnumerable<int> ints)
 		{
-			List<byte> p = new List<byte>();
+			List<byte> bytes = new List<byte>();
 			foreach (var item in ints)
 			{
 				// Values are truncated to their low 8 bits, e.g. 256 gives 0.
-				p.Add((byte)item);
+				bytes.Add((byte)item);
 			}
-			return p.ToArray();
+			return bytes.ToArray();
 		}
 	}
 }
