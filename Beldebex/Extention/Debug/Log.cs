@@ -39,7 +39,7 @@ namespace Beldebex.Extention.Debug
 		}
 		private static void logTask()
 		{
-			int l = 0;
+			int bufferedLength = 0;
 			StringBuilder log = new StringBuilder();
 			var os = new Microsoft.VisualBasic.Devices.ComputerInfo();
 			// FirstLogs is read only once, when the task starts, so values set after the first use
@@ -123,13 +123,13 @@ namespace Beldebex.Extention.Debug
 									log.Append(data.LogFormater.GetText(data.OwnerName, data.Length, text, data.Time));
 								}
 							}
-							// l records that something was appended; a null entry is skipped and
-							// leaves l unchanged.
-							l = log.Length;
+							// bufferedLength records that something was appended; a null entry is
+							// skipped and leaves it unchanged.
+							bufferedLength = log.Length;
 						}
 					}
 
-					if (l > 0)
+					if (bufferedLength > 0)
 					{
 						var logs = log.ToString();
 						if (IsAutoSave)
@@ -156,7 +156,7 @@ namespace Beldebex.Extention.Debug
 
 						_IsWrote = true;
 						log.Clear();
-						l = 0;
+						bufferedLength = 0;
 					}
 
 					// While a writer is open this flushes on every pass; tryFlushFile only flushes
