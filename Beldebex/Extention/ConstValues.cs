@@ -87,13 +87,13 @@ namespace Beldebex.Extention
             // i runs 0 to 99, so AirLevels is 0 to 990 in steps of 10.
             Enumerable.ToList(Enumerable.Range(0, 100)).ForEach(delegate (int i)
             {
-                int num = i * 10;
-                int num2 = i * 5;
-                AirLevels.Add(num);
+                int airLevel = i * 10;
+                int halfAirLevel = i * 5;
+                AirLevels.Add(airLevel);
                 // i * 5 <= 100 holds for i 0 to 20, so Powers is 0 to 200 in steps of 10.
-                if (num2 <= 100)
+                if (halfAirLevel <= 100)
                 {
-                    Powers.Add(new Tuple<object, string>(num, num.ToString()));
+                    Powers.Add(new Tuple<object, string>(airLevel, airLevel.ToString()));
                 }
                 // RiseRates is 0 ("Close") and then 1 to 36. WorkTimeTuple is 0 ("Close") and then 1
                 // to 50.
@@ -108,7 +108,7 @@ namespace Beldebex.Extention
                     {
                         // Shown in tenths using the current culture's decimal separator, e.g. 15
                         // shows as "1.5" or "1,5".
-                        RiseRates.Add(new Tuple<object, string>(i, ((double)i / 10.0).ToString()));
+                        RiseRates.Add(new Tuple<object, string>(i, (i / 10.0).ToString()));
                     }
                     if (i != 0)
                     {
