@@ -24,7 +24,7 @@ namespace Extention.Debug
                     // At most 10 file numbers are tried per open. _FileId keeps rising for the
                     // life of the object, so numbering never restarts, even after midnight. If
                     // every attempt fails, the getter returns null.
-                    for (int s = 0; s < 10; s++)
+                    for (int attempt = 0; attempt < 10; attempt++)
                     {
                         try
                         {
@@ -82,9 +82,9 @@ namespace Extention.Debug
         {
             // Text is always treated as a format string, so literal braces must be doubled. This
             // includes a prefix passed to WriteBytes.
-            string s = string.Format(format, args);
+            string text = string.Format(format, args);
 
-            string ss = "";
+            string startupLines = "";
             // Double-checked under the lock, so startup lines are emitted once, stamped with the
             // construction time, ahead of the first message.
             if (StartupText != null)
@@ -95,16 +95,16 @@ namespace Extention.Debug
                     {
                         foreach (var item in StartupText)
                         {
-                            ss += "[" + _StartupTime.ToString("dd HH:mm:ss:fff") + "] " + item + "\r\n";
+                            startupLines += "[" + _StartupTime.ToString("dd HH:mm:ss:fff") + "] " + item + "\r\n";
                         }
                         StartupText = null;
                     }
                 }
             }
-            s = ss + "[" + DateTime.Now.ToString("dd HH:mm:ss:fff") + "] " + s + "\r\n";
+            text = startupLines + "[" + DateTime.Now.ToString("dd HH:mm:ss:fff") + "] " + text + "\r\n";
             lock (_StreamWriterLock)
             {
-                _StreamWriter.Write(s);
+                _StreamWriter.Write(text);
                 // Size is checked only after a flush, so a file can exceed 10 MB by up to three
                 // minutes of output. Dropping the writer makes the next write open the next
                 // number.
@@ -120,7 +120,7 @@ namespace Extention.Debug
                 }
             }
             // Raised outside the lock, with the stamped text including any startup lines.
-            Wrote?.Invoke(this, s);
+            Wrote?.Invoke(this, text);
         }
         public void WriteBytes(string prefix, byte[] bytes, int length)
         {
