@@ -39,7 +39,7 @@ namespace Extention
         {
             try
             {
-                var path = GetPath().ToString();
+                var path = GetPath();
                 if (!Directory.Exists(path))
                 {
                     Directory.CreateDirectory(path);
@@ -64,7 +64,7 @@ namespace Extention
         {
             try
             {
-                var path = GetPath().ToString();
+                var path = GetPath();
                 var fullname = GetFullname();
                 // A missing folder or file means no settings yet, so defaults apply, starting with
                 // English.
