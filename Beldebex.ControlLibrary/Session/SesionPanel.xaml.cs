@@ -63,11 +63,7 @@ namespace Beldebex.ControlLibrary.Session
 			set
 			{
 				this._IsSyncMainWindowSession = value;
-				PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
-				if (propertyChanged != null)
-				{
-					propertyChanged(this, new PropertyChangedEventArgs("IsUseMainWindowSession"));
-				}
+				this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("IsUseMainWindowSession"));
 				this.Sessions.Clear();
 				if (value)
 				{
@@ -199,12 +195,7 @@ namespace Beldebex.ControlLibrary.Session
 			set
 			{
 				this._SendText = value;
-				PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
-				if (propertyChanged == null)
-				{
-					return;
-				}
-				propertyChanged(this, new PropertyChangedEventArgs("SendText"));
+				this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("SendText"));
 			}
 		}
 
@@ -217,11 +208,7 @@ namespace Beldebex.ControlLibrary.Session
 			set
 			{
 				this._IsHexSend = value;
-				PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
-				if (propertyChanged != null)
-				{
-					propertyChanged(this, new PropertyChangedEventArgs("IsHexSend"));
-				}
+				this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("IsHexSend"));
 			}
 		}
 
@@ -234,11 +221,7 @@ namespace Beldebex.ControlLibrary.Session
 			set
 			{
 				this._IsEnableExtralData = value;
-				PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
-				if (propertyChanged != null)
-				{
-					propertyChanged(this, new PropertyChangedEventArgs("IsEnableExtralData"));
-				}
+				this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("IsEnableExtralData"));
 			}
 		}
 
@@ -251,11 +234,7 @@ namespace Beldebex.ControlLibrary.Session
 			set
 			{
 				this._IsResend = value;
-				PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
-				if (propertyChanged != null)
-				{
-					propertyChanged(this, new PropertyChangedEventArgs("IsResend"));
-				}
+				this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("IsResend"));
 				_ = this.ResendAsync();
 			}
 		}
@@ -269,11 +248,7 @@ namespace Beldebex.ControlLibrary.Session
 			set
 			{
 				this._SendInterval = value;
-				PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
-				if (propertyChanged != null)
-				{
-					propertyChanged(this, new PropertyChangedEventArgs("SendInterval"));
-				}
+				this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("SendInterval"));
 			}
 		}
 
@@ -286,11 +261,7 @@ namespace Beldebex.ControlLibrary.Session
 			set
 			{
 				this._SendCount = value;
-				PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
-				if (propertyChanged != null)
-				{
-					propertyChanged(this, new PropertyChangedEventArgs("SendCount"));
-				}
+				this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("SendCount"));
 			}
 		}
 
@@ -442,11 +413,7 @@ namespace Beldebex.ControlLibrary.Session
 
 		public void RaisePropertyChanged(string propertyName)
 		{
-			PropertyChangedEventHandler propertyChanged = this.PropertyChanged;
-			if (propertyChanged != null)
-			{
-				propertyChanged(this, new PropertyChangedEventArgs(propertyName));
-			}
+			this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 		}
 
 		private static void PropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -584,40 +551,23 @@ namespace Beldebex.ControlLibrary.Session
 
 		private void OnSessionDataReceivedForHex(object sender, SessionDataReceivedEventArgs e)
 		{
-			ILog log = this.Log;
-			if (log == null)
-			{
-				return;
-			}
-			log.WriteBytes(string.Format("{0}[{1}]<-", (sender as ISession).Name, e.Length), e.Buffer, e.Length);
+			this.Log?.WriteBytes(string.Format("{0}[{1}]<-", (sender as ISession).Name, e.Length), e.Buffer, e.Length);
 		}
 
 		private void OnSessionDataSent(object sender, SessionDataSentEventArgs e)
 		{
 			if (e.Buffer != null)
 			{
-				ILog log = this.Log;
-				if (log == null)
-				{
-					return;
-				}
-				log.WriteBytes(string.Format("{0}[{1}]->", (sender as ISession).Name, e.Length), e.Buffer, e.Length);
-				return;
+				this.Log?.WriteBytes(string.Format("{0}[{1}]->", (sender as ISession).Name, e.Length), e.Buffer, e.Length);
 			}
 			else
 			{
-				ILog log = this.Log;
-				if (log == null)
-				{
-					return;
-				}
-				log.Write("{0}[{1}]->{2}", new object[]
+				this.Log?.Write("{0}[{1}]->{2}", new object[]
 				{
 					(sender as ISession).Name,
 					e.Text.Length,
 					e.Text
 				});
-				return;
 			}
 		}
 
