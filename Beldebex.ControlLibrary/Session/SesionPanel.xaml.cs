@@ -1,7 +1,6 @@
 using Beldebex.Communication.Sessions;
 using Beldebex.Extention.Classes;
 using Beldebex.Language;
-using Extention.Debug;
 using System;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
